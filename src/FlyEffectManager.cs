@@ -810,7 +810,7 @@ public class FlyEffectManager
 		NeedWaitFlyingToCheckStageFinish = true;
 	}
 	
-	public void		AddFlyPartileWithAttractorReverse(FlyAttractor attractor,string name,Vector2 startPos,System.Action action)
+	public void		AddFlyPartileWithAttractorReverse(FlyAttractor attractor,string name,Vector2 startPos,System.Action action = null)
 	{
 		
 		FlyEffectData data = GetFreeFlyEffect(FlyEffectCase.Particle , name ,overlayWindow.transform) ;

@@ -68,7 +68,7 @@ public class FruitMixMapController : MapController
         win.ShowWindow();
     }
     /// <summary>
-    /// None hides both gate sprites. Passed shows the area's "Blocker&lt;n&gt;Passed" sprite and
+    /// UnReached hides both gate sprites. Passed shows the area's "Blocker&lt;n&gt;Passed" sprite and
     /// hides the gate itself. Available shows only the gate's point.
     /// </summary>
     protected override void RefreshCurrentBlocker(Transform blocktrans, int blockStage, BlockerState state)
@@ -78,7 +78,7 @@ public class FruitMixMapController : MapController
         Transform notPassed = null;
         notPassed = UIToolkits.FindComponent<Transform>(blocktrans, "Point");
         passed = UIToolkits.FindComponent<Transform>(m_curMapAreaObj.transform, "Blocker" + blockStage + "Passed");
-        if (state == BlockerState.None)
+        if (state == BlockerState.UnReached)
         {
             notPassed.gameObject.SetActive(false);
             passed.gameObject.SetActive(false);

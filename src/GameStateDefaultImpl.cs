@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using JalreRix.UITemplate.UITemplate.Scripts;
 
 public class GameStateDefaultImpl : GameState
 {

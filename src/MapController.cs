@@ -289,7 +289,7 @@ public class MapController
 		// fog tween can fade it in.
 		if (index == 1)
 		{
-			if (GlobalVars.CurAppFlow == AppFlow.Full)
+			if (GlobalVars.CurAppFlow == TAppFlow.Full)
 			{
 				this.m_mapFogTweener.GetComponent<UISprite>().color = new Color(CapsConfig.Map2FogColor[0], CapsConfig.Map2FogColor[1], CapsConfig.Map2FogColor[2], 0f);
 			}
@@ -298,7 +298,7 @@ public class MapController
 				this.m_mapFogTweener.GetComponent<UISprite>().color = new Color(CapsConfig.Map2FogColor[0], CapsConfig.Map2FogColor[1], CapsConfig.Map2FogColor[2]);
 			}
 		}
-		else if (GlobalVars.CurAppFlow == AppFlow.Full)
+		else if (GlobalVars.CurAppFlow == TAppFlow.Full)
 		{
 			this.m_mapFogTweener.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);
 		}

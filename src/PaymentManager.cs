@@ -9,7 +9,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GameAnalyticsSDK.Wrapper;
-using BestHTTP.SecureProtocol.Org.BouncyCastle.Asn1.Ocsp;
 
 public class PaymentManager
 {
@@ -214,7 +213,7 @@ public class PaymentManager
         if (GameEnviroment.Instance.GetSDKName() == "wechat")
         {
             UnityEngine.Debug.Log(" 初始化2 ");
-            m_payImplement = new WeChatBinding();
+            m_payImplement = MBSingleton<WeChatBinding>.Instance;
         }
         else 
         {

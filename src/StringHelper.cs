@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using cn.sharesdk.unity3d;
 using UnityEngine;
 
 public class StringHelper
@@ -13,9 +12,10 @@ public class StringHelper
 
     public static string GetTimeCountDownString(TimeSpan span)
     {
-        // The largest non-zero unit decides the format. A span under a minute gives a fixed
-        // one-minute text, and a zero or negative span gives an empty string.
-        if (span.Days > 0 && span.Hours > 0)
+        // The largest non-zero unit decides the format; days come with hours and minutes even when
+        // those are 0. A span under a minute gives a fixed one-minute text, and a zero or negative
+        // span gives an empty string.
+        if (span.Days > 0)
         {
             return span.Days + Localization.Get("TxtDays") + span.Hours + Localization.Get("TxtHours") + span.Minutes
             + Localization.Get("TxtMin");

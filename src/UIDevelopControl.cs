@@ -50,7 +50,7 @@ public class UIDevelopControl : UIWindow
                         LocalUser.Current.StageStars[i] = 3;
                     }
                 }
-                DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
+                DB.SetIntArray("StageScores", LocalUser.Current.StageScores);
                 DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
                 DB.SetInt("StageAvailableCount", LocalUser.Current.StageAvailableCount);
                 DB.SetInt("FinishedStageCount", LocalUser.Current.FinishedStageCount);

@@ -121,6 +121,8 @@ public class UIDevilRewards : UIWindow
     {
         base.OnShow();
         this.GetChildComponent<UIButton>("NextLevelBtn").enabled = true;
+        this.m_goldWhenGetReward = 0;
+        this.m_CPWhenGetReward = 0;
         this.m_hardStage = CapsConfig.GetHardStage(GlobalVars.CurStageNum);
         // Loops over the larger of slot count and item count, showing filled slots and hiding
         // unused ones; items beyond the slots are not shown.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
-using UnityEngine.UI;
 using Newtonsoft.Json;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using SimpleJSON;
 
 public class UISocialLogout : UIWindow
 {
@@ -14,6 +13,8 @@ public class UISocialLogout : UIWindow
     {
         base.OnCreate();
         m_messageLabel = GetChildComponent<UILabel>("MessageLabel");
+        m_okBtn = GetChildComponent<UIButton>("OKBtn");
+        m_socialLoading = GetChildComponent<UISprite>("SocialLoading");
 
         UIToolkits.AddChildComponentMouseClick(m_okBtn.gameObject, () =>
         {

@@ -1,5 +1,4 @@
 using System;
-using Kii;
 using UnityEngine;
 
 ///<summary>

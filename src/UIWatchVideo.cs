@@ -13,8 +13,7 @@ public class UIWatchVideo : UIWindow
 
     override public void OnCreate()
     {
-        // The flag starts false and nothing here sets it true, so until then close just closes and
-        // the watch button does nothing.
+        // The flag starts false and is set once the video has played; until then close just closes.
         m_bAWatchVideoHeartToCollect = false;
         m_watchVideoText        = this.GetChildComponent<UILabel>("MessageLabel");
         m_watchVideoBtnText     = this.GetChildComponent<UILabel>("BtnText");
@@ -39,6 +38,10 @@ public class UIWatchVideo : UIWindow
             if (m_bAWatchVideoHeartToCollect)
             {
                 Collect();
+            }
+            else
+            {
+                GlobalVars.Ads.PlayVideo(() => m_bAWatchVideoHeartToCollect = true);
             }
         });
     }

@@ -73,9 +73,10 @@ public class WeChatBinding : MBSingleton<WeChatBinding>, PayImplement
                 string openid = tokenRet.value;
                 tokenRet = ret.GetTokenByType(eTokenType.kQQ_Access_Token);
                 string accessToken = tokenRet.value;
-                string[] commands = new string[2];
+                string[] commands = new string[3];
                 commands[0] = openid;
-                commands[1] = accessToken;
+                commands[1] = ret.nick_name;
+                commands[2] = ret.pic_url;
                 if (!DllHelper.IsIosHAMap)
                 {
                     if (!TalvaTraAdpater.GetInstance().IsAuthorizedValid())
@@ -98,9 +99,10 @@ public class WeChatBinding : MBSingleton<WeChatBinding>, PayImplement
                 string openid = tokenRet.value;
                 tokenRet = ret.GetTokenByType(eTokenType.kWX_Access_Token);
                 string accessToken = tokenRet.value;
-                string[] commands = new string[2];
+                string[] commands = new string[3];
                 commands[0] = openid;
-                commands[1] = accessToken;
+                commands[1] = ret.nick_name;
+                commands[2] = ret.pic_url;
 
                 if (!DllHelper.IsIosHAMap)
                 {
@@ -444,7 +446,7 @@ public class WeChatBinding : MBSingleton<WeChatBinding>, PayImplement
             using (AndroidJavaClass jc = new AndroidJavaClass("com.tencent.tmgp.fruitmixwechat.MGameActivity"))
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("activity"))
             {
-                int tPriceAmount = (int)PaymentManager.GetInstance().GetCurrentPaymentSubItem().Price * 10;
+                int tPriceAmount = (int)(PaymentManager.GetInstance().GetCurrentPaymentSubItem().Price * 10);
 
                 string tPayTitle = PaymentManager.GetInstance().GetPaymentItemProductID(productID).PayItem.ItemName.Replace("3rd_", string.Empty);
                 Debug.Log("Productid:" + productID);

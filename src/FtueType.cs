@@ -1,0 +1,5 @@
+public enum FtueType
+{
+    Game,
+    Map
+}

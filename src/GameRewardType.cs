@@ -1,0 +1,6 @@
+public enum GameRewardType
+{
+    Gold,
+    Item,
+    PetPoint
+}

@@ -1,0 +1,7 @@
+public enum KiiLoginState
+{
+    UnLogin,
+    Logining,
+    LoginSuccess,
+    LoginFailed
+}

@@ -1,0 +1,7 @@
+public enum PayImplementState
+{
+    NotInitCode,
+    Initing,
+    InitSuccess,
+    InitFailue
+}

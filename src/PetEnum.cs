@@ -1,0 +1,5 @@
+public enum PetEnum
+{
+    Pet_Rabbit = 1,
+    Pet_Goat = 2
+}

@@ -1,0 +1,7 @@
+public enum PurchaseMethod
+{
+    None,
+    GarvaVioSDK_Sms,
+    GarvaVioSDK_Third,
+    WP_MG
+}

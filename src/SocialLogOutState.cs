@@ -1,0 +1,9 @@
+public enum SocialLogOutState
+{
+    None,
+    LogOutWithUpload,
+    LogOutForAccountError,
+    LogOutByUserCancel,
+    LogOutForTokenTimeOut,
+    LogOutForSocialManager
+}

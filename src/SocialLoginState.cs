@@ -1,0 +1,8 @@
+public enum SocialLoginState
+{
+    UnLogin,
+    LoginingToSDK,
+    LoginingToKii,
+    Success,
+    Failed
+}

@@ -1,0 +1,10 @@
+public enum SocialLoginingState
+{
+    UnLogin,
+    LoginingToSocial,
+    LoginingToSocialSuc,
+    LoginingToSocialFailed,
+    GettingSocialData,
+    EndLogin,
+    LogOut
+}

@@ -1,0 +1,6 @@
+public enum TGameFailReason
+{
+    None,
+    StepLimit,
+    QuitBySelf
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Globalization;
+
+public static class TypeExtend
+{
+	/// <summary>
+	/// The value as a whole number; 0 when it is not one (e.g. empty input).
+	/// </summary>
+	public static int ToInt(this object value)
+	{
+		int result;
+		int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
+		return result;
+	}
+}

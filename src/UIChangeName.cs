@@ -1,0 +1,29 @@
+/// <summary>
+/// Rename: OK saves a non-empty name locally and in the cloud user, then uploads.
+/// </summary>
+public class UIChangeName : UIWindow
+{
+    UIInput m_nameInput;
+
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        m_nameInput = GetChildComponent<UIInput>("NameInput");
+        AddChildComponentMouseClick("OKBtn", () =>
+        {
+            if (string.IsNullOrEmpty(m_nameInput.value))
+                return;
+            LocalUser.Current.DisplayName = m_nameInput.value;
+            CloudLoginManager.Instance.CurrentUser.DisplayName = m_nameInput.value;
+            CloudLoginManager.Instance.UploadUserData();
+            BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
+        });
+        AddChildComponentMouseClick("CancelBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+
+    public void ShowChangeNameUI(string name)
+    {
+        BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(this);
+        m_nameInput.value = name;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Cloud connection notice; a level hides it on entry.
+/// </summary>
+public class UICloudConnect : UIWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Layer for a level's screen effects.
+/// </summary>
+public class UIGameEffect : UIWindow
+{
+}

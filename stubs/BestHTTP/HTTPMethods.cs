@@ -1,0 +1,8 @@
+// Stand-in for the BestHTTP plugin's request methods.
+namespace BestHTTP
+{
+    public enum HTTPMethods
+    {
+        Get
+    }
+}

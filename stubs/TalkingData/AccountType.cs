@@ -1,0 +1,5 @@
+// Stand-in for TalkingData's account kinds.
+public enum AccountType
+{
+    REGISTERED = 1
+}

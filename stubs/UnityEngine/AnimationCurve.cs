@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine's AnimationCurve (headless): linear between keys.
+namespace UnityEngine
+{
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0)
+            {
+                return 0;
+            }
+            if (time <= keys[0].time)
+            {
+                return keys[0].value;
+            }
+            for (int i = 1; i < keys.Length; i++)
+            {
+                if (time <= keys[i].time)
+                {
+                    Keyframe a = keys[i - 1];
+                    Keyframe b = keys[i];
+                    return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+                }
+            }
+            return keys[keys.Length - 1].value;
+        }
+    }
+}

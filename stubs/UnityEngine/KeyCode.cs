@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's KeyCode (headless): the keys the game reads.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27
+    }
+}

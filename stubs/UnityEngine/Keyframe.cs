@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine's Keyframe (headless): a point of an AnimationCurve.
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+        }
+    }
+}
