@@ -74,6 +74,7 @@ static class Program
 			UISprite sprite = obj.GetComponent<UISprite>();
 			MeshAtlas mesh = obj.GetComponent<MeshAtlas>();
 			StageNumber3D number = obj.GetComponent<StageNumber3D>();
+			UITexture texture = obj.GetComponent<UITexture>();
 			if (label != null && !string.IsNullOrEmpty(label.text))
 				Console.WriteLine(name + label.text);
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
@@ -82,6 +83,8 @@ static class Program
 				Console.WriteLine(name + mesh.spriteName);
 			if (number != null)
 				Console.WriteLine(name + number.StageNum);
+			if (texture != null && texture.mainTexture != null)
+				Console.WriteLine(name + "(picture)");
 		}
 	}
 }

@@ -202,11 +202,9 @@ public class DB
 		
 		StringBuilder sb = new StringBuilder();
 		for(int i=0;i<floatArray.Length-1;i++){
-			// Append(float) formats with the current culture while the reader parses invariant, so
-			// under a comma-decimal culture "1,5" will not read back as 1.5.
-			sb.Append(floatArray[i]).Append("|");
+			sb.Append(floatArray[i].ToString(CultureInfo.InvariantCulture)).Append("|");
 		}
-		sb.Append(floatArray[floatArray.Length-1]);
+		sb.Append(floatArray[floatArray.Length-1].ToString(CultureInfo.InvariantCulture));
 		
 		try {
 			PlayerPrefs.SetString (key, sb.ToString());

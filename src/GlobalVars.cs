@@ -55,11 +55,11 @@ public static class GlobalVars
 	}
 
 	/// <summary>
-	/// The day and hour the game's daily rewards and countdowns go by.
+	/// The day and hour the game's daily rewards and countdowns go by: the cloud server's clock.
 	/// </summary>
 	public static DateTime ServerTime
 	{
-		get { return DateTime.Now; }
+		get { return StandIn.CloudServer.Now; }
 	}
 
 	/// <summary>
@@ -118,10 +118,11 @@ public static class GlobalVars
 	}
 
 	/// <summary>
-	/// Step 1 of going back to the login screen: the map hides.
+	/// Step 1 of going back to the login screen: the map and its tutorial dialog hide.
 	/// </summary>
 	public static void BackToLoginUIStep1()
 	{
+		UIWindowManager.Singleton.GetUIWindow<UIFTUENew>().HideWindow();
 		if (MapController.Instance != null)
 		{
 			MapController.Instance.DeActiveMap();

@@ -15,6 +15,13 @@ public class LoginState : State
 		m_colorMask = GameObject.Find("NGUIRootUI").transform.Find("ColorMask").gameObject;
 		GlobalVars.CurAppFlow = TAppFlow.LoginScreen;
 		UIWindowManager.Singleton.GetUIWindow<UILogin>().ShowWindow();
+		int newVersion = ServerFlag.Instance.GetIntFlag("NewVersion");
+		if (newVersion > CapsConfig.Version && (DB.GetInt("ForceUpdate") > 0 || DB.GetInt("LastShowNewVersionDay") != System.DateTime.Today.DayOfYear))
+		{
+			UINewVersion prompt = UIWindowManager.Singleton.GetUIWindow<UINewVersion>();
+			prompt.SetNewVersion(newVersion, CapsConfig.Version);
+			PopUpWindow(prompt);
+		}
 	}
 
 	public override void Update()
@@ -33,6 +40,30 @@ public class LoginState : State
 			return;
 		if (!ClosePopUpWindow())
 			TalvaTraBinding.Instance.Exit();
+	}
+
+	/// <summary>
+	/// A pop-up blurs the map behind it, which then ignores taps and drags.
+	/// </summary>
+	public override void PopUpWindow(UIWindow pWindow)
+	{
+		base.PopUpWindow(pWindow);
+		CameraEffectManager.Singleton.BlurGameArea(true, false, true);
+	}
+
+	/// <summary>
+	/// With the last pop-up closed the blur ends, and on the map the map's HUD shows again.
+	/// </summary>
+	public override bool ClosePopUpWindow(bool bClose = true, bool bCloseAfterHide = true)
+	{
+		bool closed = base.ClosePopUpWindow(bClose, bCloseAfterHide);
+		if (closed && GetPopUpWindow() == null)
+		{
+			CameraEffectManager.Singleton.EndBlurRapid();
+			if (GlobalVars.CurAppFlow == TAppFlow.Map)
+				HudManager.Instance.ShowMapItems();
+		}
+		return closed;
 	}
 
 	public override void PopUpStageInfo()

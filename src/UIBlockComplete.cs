@@ -7,5 +7,10 @@ public class UIBlockComplete : UIWindow
     {
         base.OnCreate();
         AddChildComponentMouseClick("CloseBtn", () => LoginState.Instance.ClosePopUpWindow());
+        AddChildComponentMouseClick("OKBtn", () =>
+        {
+            MapController.Instance.OpenBlock();
+            MapController.Instance.UnlockBlocker();
+        });
     }
 }

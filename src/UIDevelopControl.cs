@@ -158,6 +158,7 @@ public class UIDevelopControl : UIWindow
     public override void OnShow()
     {
         base.OnShow();
+        this.EnableColliders(true);
         if (GlobalVars.UseFTUE)
         {
             this.GetChildComponent<UIButton>("FtueOpen").normalSprite = "Radio_Open";

@@ -19,7 +19,8 @@ public class UIGift : UIWindow
 
     /// <summary>
     /// Gift-bag types: 1 the VIP bag, 2 the limited offer. Nothing pops when the catalogue has
-    /// no bag of the type; a purchase closes the offer.
+    /// no bag of the type; a purchase closes the offer. Asked from a pop-up (the daily sign-in),
+    /// it waits until that pop-up hides, so it does not take the close meant for it.
     /// </summary>
     static void PopGiftBag(int type)
     {
@@ -29,7 +30,11 @@ public class UIGift : UIWindow
         var offer = UIWindowManager.Singleton.GetUIWindow<UIVIPAd>();
         offer.m_giftbag = bag;
         offer.m_callback = () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
-        BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(offer);
+        var state = BaseApplication.BaseSingleton.mCurGameState;
+        if (state.GetPopUpWindow() != null)
+            state.GetPopUpWindow().SetHideWindowCallback(() => state.PopUpSubWindow(offer));
+        else
+            state.PopUpSubWindow(offer);
     }
 
     public void OnBack()

@@ -13,8 +13,19 @@ public class UILogin : UIWindow
         base.OnCreate();
         m_qqBtn = GetChildComponent<UIButton>("QQBtn");
         m_wechatBtn = GetChildComponent<UIButton>("WechatBtn");
-        AddChildComponentMouseClick("QQBtn", () => SocialLoginManager.Instance.Login(null, null, (int)SocialOperator.QQ));
-        AddChildComponentMouseClick("WechatBtn", () => SocialLoginManager.Instance.Login(null, null, (int)SocialOperator.WeChat));
+        AddChildComponentMouseClick("QQBtn", () => Login(SocialOperator.QQ));
+        AddChildComponentMouseClick("WechatBtn", () => Login(SocialOperator.WeChat));
+    }
+
+    /// <summary>
+    /// An already authorized player is only marked signed in by Login, so goes on as when the SDK
+    /// answers for an authorized account on this screen.
+    /// </summary>
+    void Login(SocialOperator platform)
+    {
+        SocialLoginManager.Instance.Login(null, null, (int)platform);
+        if (SocialLoginManager.Instance.HasLogined())
+            SocialLoginManager.Instance.OnLoginSuccess();
     }
 
     public override void OnShow()

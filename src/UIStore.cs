@@ -56,7 +56,7 @@ public class UIStore : UIWindow
     }
 
     /// <summary>
-    /// Pays for the gift bag; once paid its rewards are granted, then callback runs.
+    /// Pays for the gift bag; once paid its rewards are granted, the bag is marked bought, then callback runs.
     /// </summary>
     public void BuyGiftBag(int id, Action callback)
     {
@@ -73,6 +73,8 @@ public class UIStore : UIWindow
                 else
                     GameUserItemManager.Instance.AddItem(reward.ItemId, reward.Value, reward.TimeLimit);
             }
+            LocalUser.Current.HasBuyGiftBags[bag.Id] = 1;
+            DB.SetIntArray("HasBuyGiftBags", LocalUser.Current.HasBuyGiftBags);
             if (callback != null)
                 callback();
         });

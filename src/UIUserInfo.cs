@@ -161,7 +161,7 @@ public class UIUserInfo : UIWindow
         m_user = user;
         m_isMe = user.UserId.Equals(CloudLoginManager.Instance.CurrentUser.UserId);
         m_goodJobBtn.gameObject.SetActive(!m_isMe);
-        m_chatBtn.gameObject.SetActive(!m_isMe && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess);
+        m_chatBtn.gameObject.SetActive(!m_isMe && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess && m_chatBtn.GetComponent<UIEventListener>() != null);
 
 
         // Enabled only if the local record still allows praising this user.

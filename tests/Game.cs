@@ -15,4 +15,13 @@ public static class Game
 		EngineHost.Run(1f);
 		return main;
 	}
+
+	/// <summary>
+	/// The back key, then half a second of frames.
+	/// </summary>
+	public static void Back()
+	{
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(0.5f);
+	}
 }

@@ -30,7 +30,7 @@ public static class Sandbox
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static void Run(string body)
+	public static void Run(string body, params object[] args)
 	{
 		Type caller = new StackFrame(1).GetMethod().DeclaringType;
 		string data = Path.Combine(Path.GetTempPath(), "m3test-" + Guid.NewGuid().ToString("N"));
@@ -41,7 +41,7 @@ public static class Sandbox
 			Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
 			stubs.GetType("UnityEngine.EngineHost").GetProperty("DataPath").SetValue(null, data);
 			MethodInfo method = tests.GetType(caller.FullName).GetMethod(body, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
-			method.Invoke(method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType), null);
+			method.Invoke(method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType), args);
 		}
 		catch (TargetInvocationException e)
 		{

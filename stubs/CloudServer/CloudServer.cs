@@ -19,9 +19,21 @@ namespace StandIn
             get { return Path.Combine(EngineHost.DataPath, "cloud.json"); }
         }
 
+        /// <summary>
+        /// The server's clock: the file's "Time" (e.g. "2024-03-05T10:00:00") when a run seeds one, else
+        /// the machine's.
+        /// </summary>
+        public static System.DateTime Now
+        {
+            get { return (System.DateTime?)Load()["Time"] ?? System.DateTime.Now; }
+        }
+
+        /// <summary>
+        /// A file without "Flags" answers with the game's usual switches: every menu board on.
+        /// </summary>
         public static string GetFlags()
         {
-            return (Load()["Flags"] ?? new JsonObject()).ToJsonString();
+            return (Load()["Flags"] ?? new JsonObject { ["OpenWeb"] = 1, ["OpenActivity"] = 1, ["OpenChallenge"] = 1, ["OpenGiftBag"] = 1, ["OpenVip"] = 1 }).ToJsonString();
         }
 
         public static string GetUser(string userId)

@@ -19,6 +19,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
+            EngineHost.OpenedURL = url;
             Debug.Log("OpenURL " + url);
         }
     }

@@ -30,6 +30,8 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; set; }
 
+        public static string OpenedURL { get; set; }
+
         public static IEnumerable<GameObject> AllObjects
         {
             get { return objects.ToArray(); }
