@@ -6,18 +6,8 @@ using UnityEngine;
 /// </summary>
 public class CameraEffectManager
 {
-    private static CameraEffectManager s_singleton;
+    public static readonly CameraEffectManager Singleton = new CameraEffectManager();
     public Camera m_map3DCamera;
-
-    public static CameraEffectManager Singleton
-    {
-        get
-        {
-            if (s_singleton == null)
-                s_singleton = new CameraEffectManager();
-            return s_singleton;
-        }
-    }
 
     public bool Blured { get; private set; }
 

@@ -15,34 +15,18 @@ using UnityEngine;
 public class CloudLoginManager
 {
     private const float RequestDelay = 0.2f;
-    private static CloudLoginManager m_instance;
-    private KiiLoginState m_loginState = KiiLoginState.UnLogin;
+    public static readonly CloudLoginManager Instance = new CloudLoginManager();
     private Texture2D m_myHeadImg;
     private Dictionary<string, Texture2D> m_heads = new Dictionary<string, Texture2D>();
 
     public event Action<KiiLoginState> OnLoginStateChange;
     public event Action OnDownloadHead;
 
-    public static CloudLoginManager Instance
-    {
-        get
-        {
-            if (m_instance == null)
-            {
-                m_instance = new CloudLoginManager();
-            }
-            return m_instance;
-        }
-    }
-
     public CloudGameUser CurrentUser { get; private set; }
 
     public LoginType CurrLoginFlow { get; private set; }
 
-    public KiiLoginState CurrLoginState
-    {
-        get { return m_loginState; }
-    }
+    public KiiLoginState CurrLoginState { get; private set; }
 
     /// <summary>
     /// The player's social picture; setting it raises OnDownloadHead.
@@ -94,7 +78,7 @@ public class CloudLoginManager
 
     public void RetryAutoLogin()
     {
-        if (m_loginState != KiiLoginState.Logining && m_loginState != KiiLoginState.LoginSuccess)
+        if (CurrLoginState != KiiLoginState.Logining && CurrLoginState != KiiLoginState.LoginSuccess)
         {
             AutoLogin();
         }
@@ -107,7 +91,7 @@ public class CloudLoginManager
     /// </summary>
     public void RegeisterToLoginWithSocial(string socialId, string nickName, string headUrl, Action sucFunc, Action failedFunc)
     {
-        CloudGameUser deviceUser = m_loginState == KiiLoginState.LoginSuccess && CurrentUser.UserType != KiiUserType.SocialUser
+        CloudGameUser deviceUser = CurrLoginState == KiiLoginState.LoginSuccess && CurrentUser.UserType != KiiUserType.SocialUser
             ? CurrentUser : null;
         CurrLoginFlow = LoginType.Manual;
         ChangeLoginState(KiiLoginState.Logining);
@@ -150,7 +134,7 @@ public class CloudLoginManager
     /// </summary>
     public void UploadUserData(Action sucFunc = null, Action failedFunc = null)
     {
-        if (m_loginState != KiiLoginState.LoginSuccess)
+        if (CurrLoginState != KiiLoginState.LoginSuccess)
         {
             if (failedFunc != null)
             {
@@ -318,7 +302,7 @@ public class CloudLoginManager
 
     private void ChangeLoginState(KiiLoginState state)
     {
-        m_loginState = state;
+        CurrLoginState = state;
         if (OnLoginStateChange != null)
         {
             OnLoginStateChange(state);

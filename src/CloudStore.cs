@@ -8,19 +8,7 @@ using StandIn;
 /// </summary>
 public class CloudStore
 {
-    private static CloudStore m_instance;
-
-    public static CloudStore Instance
-    {
-        get
-        {
-            if (m_instance == null)
-            {
-                m_instance = new CloudStore();
-            }
-            return m_instance;
-        }
-    }
+    public static readonly CloudStore Instance = new CloudStore();
 
     /// <summary>
     /// userAction runs only when the user was read; PublicData is filled only when asked for.

@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
 /// The player's bag: item counts in DB "UserItems" (index = PurchasedItem), the end time of
-/// time-limited items in "ItemEndTime" + item. Items lent by pets last one challenge only.
+/// time-limited items in "ItemEndTime" + item.
 /// </summary>
 public class GameUserItemManager
 {
     public static GameUserItemManager Instance = new GameUserItemManager();
-
-    Dictionary<PurchasedItem, int> m_temporaryPetItems = new Dictionary<PurchasedItem, int>();
 
     public void AddItem(PurchasedItem item, int count, int timeLimit)
     {
@@ -22,8 +19,10 @@ public class GameUserItemManager
         }
     }
 
+    /// <summary>
+    /// Pets lend no items in this build, so there is nothing to clear.
+    /// </summary>
     public void ClearTemporaryPetItem()
     {
-        m_temporaryPetItems.Clear();
     }
 }

@@ -1,4 +1,3 @@
 public enum Language
 {
-	Chinese
 }

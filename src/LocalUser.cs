@@ -33,7 +33,6 @@ public class LocalUser
     int m_dailyRewardedDay;
     int m_dailyGetRewardDay;
     long m_vipExpireTime;
-    int m_payScore;
 
     public void Load()
     {
@@ -50,7 +49,6 @@ public class LocalUser
         VipGetRewardDay = DB.GetInt("VipGetRewardDay", 0);
         m_vipExpireTime = DB.GetLong("VipExpireTime", 0);
         HasBuyGiftBags = DB.GetIntArray("HasBuyGiftBags", 0, CapsConfig.GiftBags.Count);
-        m_payScore = DB.GetInt("PayScore", 0);
         InitStatisticsData(DB.GetString("GameStatistics", string.Empty));
         GameStatistics.Init();
         HeartManager.Load();
@@ -145,8 +143,7 @@ public class LocalUser
 
     public void ChangePayScore(PayScores score, int value)
     {
-        m_payScore += (int)score + value;
-        DB.SetInt("PayScore", m_payScore);
+        DB.SetInt("PayScore", DB.GetInt("PayScore", 0) + (int)score + value);
     }
 
     public void InitStatisticsData(string data)

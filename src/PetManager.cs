@@ -29,8 +29,6 @@ public class PetManager
     public List<PetData> PetsList = new List<PetData>();
     public Dictionary<PetEnum, PetObj> MyPets = new Dictionary<PetEnum, PetObj>();
 
-    int m_petPoint;
-
     public static PetManager Singleton
     {
         get
@@ -60,7 +58,6 @@ public class PetManager
             PetData data = GetPetData((PetEnum)pets[i]);
             MyPets[data.id] = new PetObj { petData = data, level = pets[i + 1] };
         }
-        m_petPoint = DB.GetInt("PetPoint", 0);
     }
 
     public PetData GetPetData(PetEnum id)
@@ -107,7 +104,6 @@ public class PetManager
 
     public void AddPetPoint(int count)
     {
-        m_petPoint += count;
-        DB.SetInt("PetPoint", m_petPoint);
+        DB.SetInt("PetPoint", DB.GetInt("PetPoint", 0) + count);
     }
 }

@@ -2,17 +2,7 @@ using UnityEngine;
 
 public class ResourceManager
 {
-	private static ResourceManager m_singleton;
-
-	public static ResourceManager Singleton
-	{
-		get
-		{
-			if (m_singleton == null)
-				m_singleton = new ResourceManager();
-			return m_singleton;
-		}
-	}
+	public static readonly ResourceManager Singleton = new ResourceManager();
 
 	/// <summary>
 	/// The text of the Resources text file; empty when there is none.

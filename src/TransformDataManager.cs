@@ -6,18 +6,8 @@ using UnityEngine;
 /// </summary>
 public class TransformDataManager
 {
-    private static TransformDataManager s_instance;
+    public static readonly TransformDataManager Instance = new TransformDataManager();
     private readonly Dictionary<Transform, object> m_datas = new Dictionary<Transform, object>();
-
-    public static TransformDataManager Instance
-    {
-        get
-        {
-            if (s_instance == null)
-                s_instance = new TransformDataManager();
-            return s_instance;
-        }
-    }
 
     public void SetTransData(Transform trans, object data)
     {

@@ -1,15 +1,6 @@
 /// <summary>
-/// Special end of a level; OK goes back to the map.
+/// Special end of a level; OK goes back to the map, as in UIGameEnd.
 /// </summary>
-public class UIGameEndSpecial : UIWindow
+public class UIGameEndSpecial : UIGameEnd
 {
-    public override void OnCreate()
-    {
-        base.OnCreate();
-        AddChildComponentMouseClick("OKBtn", () =>
-        {
-            GameState.Instance.ClosePopUpWindow();
-            GameState.Instance.BackToMap();
-        });
-    }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class UIWindowManager
 {
-	public enum Anchor { Top, Center, Bottom }
+	public enum Anchor { Top, Center }
 
 	private static UIWindowManager m_singleton;
 	private Dictionary<string, UIWindow> m_windows = new Dictionary<string, UIWindow>();

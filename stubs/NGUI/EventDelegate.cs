@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate (headless): a callback kept in lists such as onFinished and onClick.
+// Stand-in for NGUI's EventDelegate (headless): a callback kept in lists such as onFinished.
 using System.Collections.Generic;
 
 public class EventDelegate
@@ -7,35 +7,25 @@ public class EventDelegate
 
     readonly Callback m_callback;
 
-    public EventDelegate(Callback callback)
+    EventDelegate(Callback callback)
     {
         m_callback = callback;
-    }
-
-    public void Execute()
-    {
-        if (m_callback != null)
-        {
-            m_callback();
-        }
     }
 
     public static void Execute(List<EventDelegate> list)
     {
         foreach (EventDelegate d in list.ToArray())
         {
-            d.Execute();
+            if (d.m_callback != null)
+            {
+                d.m_callback();
+            }
         }
     }
 
     public static EventDelegate Set(List<EventDelegate> list, Callback callback)
     {
         list.Clear();
-        return Add(list, callback);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
         var d = new EventDelegate(callback);
         list.Add(d);
         return d;

@@ -4,7 +4,7 @@ public class TweenAlpha : UITweener
     public float from = 1f;
     public float to = 1f;
 
-    protected override void OnUpdate(float factor, bool isFinished)
+    protected override void OnUpdate(float factor)
     {
         UIWidget widget = GetComponent<UIWidget>();
         if (widget != null)

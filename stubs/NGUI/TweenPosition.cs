@@ -6,7 +6,7 @@ public class TweenPosition : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    protected override void OnUpdate(float factor, bool isFinished)
+    protected override void OnUpdate(float factor)
     {
         transform.localPosition = from + (to - from) * factor;
     }

@@ -1,11 +1,9 @@
-// Stand-in for NGUI's UIButton (headless): a clickable that runs onClick while it is enabled.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIButton (headless): whether a click reaches its object, and its sprite.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
     public static UIButton current;
-    public List<EventDelegate> onClick = new List<EventDelegate>();
     public bool pixelSnap;
     bool m_isEnabled = true;
     string m_normalSprite;
@@ -31,14 +29,6 @@ public class UIButton : MonoBehaviour
             {
                 sprite.spriteName = value;
             }
-        }
-    }
-
-    void OnClick()
-    {
-        if (isEnabled)
-        {
-            EventDelegate.Execute(onClick);
         }
     }
 }

@@ -43,10 +43,10 @@ public abstract class UITweener : MonoBehaviour
 
     public void Sample(float factor, bool isFinished)
     {
-        OnUpdate(animationCurve.Evaluate(Mathf.Clamp01(factor)), isFinished);
+        OnUpdate(animationCurve.Evaluate(Mathf.Clamp01(factor)));
     }
 
-    protected abstract void OnUpdate(float factor, bool isFinished);
+    protected abstract void OnUpdate(float factor);
 
     void Update()
     {

@@ -3,31 +3,18 @@ using StandIn;
 
 public class TDGAAccount
 {
-    private readonly string m_accountId;
-
-    private TDGAAccount(string accountId)
-    {
-        m_accountId = accountId;
-    }
-
-    public static TDGAAccount SetAccount(string accountId)
-    {
-        Device.Record("TD.SetAccount", accountId);
-        return new TDGAAccount(accountId);
-    }
-
     public void SetLevel(int level)
     {
-        Device.Record("TD.SetLevel", m_accountId, level);
+        Device.Record("TD.SetLevel", level);
     }
 
     public void SetAccountName(string accountName)
     {
-        Device.Record("TD.SetAccountName", m_accountId, accountName);
+        Device.Record("TD.SetAccountName", accountName);
     }
 
     public void SetAccountType(AccountType type)
     {
-        Device.Record("TD.SetAccountType", m_accountId, type);
+        Device.Record("TD.SetAccountType", type);
     }
 }

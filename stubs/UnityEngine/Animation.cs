@@ -1,19 +1,14 @@
-// Stand-in for the Unity engine's Animation (headless): state only.
+// Stand-in for the Unity engine's Animation (headless): plays nothing.
 namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public bool Play()
+        public void Play()
         {
-            isPlaying = true;
-            return true;
         }
 
         public void Rewind()
         {
-            isPlaying = false;
         }
     }
 }

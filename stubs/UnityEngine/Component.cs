@@ -37,10 +37,5 @@ namespace UnityEngine
         {
             return m_gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            m_gameObject.SendMessage(methodName, value);
-        }
     }
 }

@@ -89,10 +89,7 @@ namespace UnityEngine
                 if (m.live && !m.started)
                 {
                     m.started = true;
-                    if (Call(m, "Start") is System.Collections.IEnumerator routine)
-                    {
-                        m.StartCoroutine(routine);
-                    }
+                    Call(m, "Start");
                 }
             }
             RunAll(scripts, "FixedUpdate");
@@ -161,12 +158,7 @@ namespace UnityEngine
                 m.awoken = true;
                 Call(m, "Awake");
             }
-            bool live = active && m.enabled && !m.destroyed;
-            if (live != m.live)
-            {
-                m.live = live;
-                Call(m, live ? "OnEnable" : "OnDisable");
-            }
+            m.live = active && m.enabled;
             if (!active)
             {
                 StopCoroutines(m);

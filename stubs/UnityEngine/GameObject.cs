@@ -11,10 +11,6 @@ namespace UnityEngine
         internal bool? viewActive;
         internal long stamp;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

@@ -17,12 +17,7 @@ namespace UnityEngine
 
         public static float Clamp01(float value)
         {
-            return Clamp(value, 0f, 1f);
-        }
-
-        public static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : value > max ? max : value;
+            return value < 0f ? 0f : value > 1f ? 1f : value;
         }
     }
 }

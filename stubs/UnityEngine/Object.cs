@@ -102,7 +102,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         f.SetValue(target, Remap(f.GetValue(source), map));
                     }
@@ -184,11 +184,7 @@ namespace UnityEngine
             if (c is MonoBehaviour m)
             {
                 EngineHost.StopCoroutines(m);
-                if (m.live)
-                {
-                    m.live = false;
-                    EngineHost.Call(m, "OnDisable");
-                }
+                m.live = false;
                 if (m.awoken)
                 {
                     EngineHost.Call(m, "OnDestroy");

@@ -3,25 +3,12 @@ namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        bool m_emitting = true;
-
         public struct EmissionModule
         {
-            internal ParticleSystem system;
-
-            public bool enabled
-            {
-                get { return system.m_emitting; }
-                set { system.m_emitting = value; }
-            }
+            public bool enabled { get; set; }
         }
 
-        public bool isPlaying { get; private set; }
-
-        public bool isStopped
-        {
-            get { return !isPlaying; }
-        }
+        public bool isStopped { get; private set; } = true;
 
         public float startSize { get; set; } = 1f;
 
@@ -29,17 +16,17 @@ namespace UnityEngine
 
         public EmissionModule emission
         {
-            get { return new EmissionModule { system = this }; }
+            get { return new EmissionModule(); }
         }
 
         public void Play(bool withChildren = true)
         {
-            isPlaying = true;
+            isStopped = false;
         }
 
         public void Stop(bool withChildren = true)
         {
-            isPlaying = false;
+            isStopped = true;
         }
     }
 }

@@ -5,14 +5,9 @@ namespace UnityEngine
     {
         static readonly System.Random s_random = new System.Random();
 
-        public static float value
-        {
-            get { return (float)s_random.NextDouble(); }
-        }
-
         public static float Range(float min, float max)
         {
-            return min + (max - min) * value;
+            return min + (max - min) * (float)s_random.NextDouble();
         }
 
         public static int Range(int min, int max)

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
-
         public Material material { get; set; } = new Material();
     }
 }

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine's Screen (headless): a fixed portrait screen the host may change.
+// Stand-in for the Unity engine's Screen (headless): a fixed portrait screen.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; set; } = 720;
+        public static int width { get; } = 720;
 
-        public static int height { get; set; } = 1280;
+        public static int height { get; } = 1280;
     }
 }

@@ -1,10 +1,7 @@
-// Stand-in for the Unity engine's Texture (headless): size only.
+// Stand-in for the Unity engine's Texture (headless): a picture, never drawn.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width { get; set; }
-
-        public int height { get; set; }
     }
 }

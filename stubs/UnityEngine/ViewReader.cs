@@ -1,19 +1,15 @@
 // Stand-in for the Unity engine's prefab loading: reads a plain-text view (DESIGN.md section 3) into a GameObject tree.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
-using System.Text;
 
 namespace UnityEngine
 {
-    // Line: Name [Component ...] [key=value ...], two spaces of indent per level, '#' starts a comment line.
-    // Keys: active=false, pos=x,y,z, scale=x,y,z, Type.member=value. Values: numbers, true/false, enum names,
-    // x,y[,z[,w]] for vectors and colours, comma lists for arrays/lists, "double quoted text" (\" and \\ escapes),
-    // @Child/Path for a reference (relative to the line's object; @ alone is the object, @/Path starts at the view root).
+    // Line: Name [Component ...] [key=value ...], two spaces of indent per level. Keys: active=false, pos=x,y,z,
+    // scale=x,y,z, Type.member=value. Values: numbers, true/false, x,y,z, text without spaces, @Child/Path for that child's component.
     internal static class ViewReader
     {
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -27,7 +23,7 @@ namespace UnityEngine
             {
                 string line = lines[n];
                 string where = file + ":" + (n + 1);
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                if (line.Trim().Length == 0)
                 {
                     continue;
                 }
@@ -36,8 +32,8 @@ namespace UnityEngine
                 {
                     throw new FormatException(where + ": bad indent");
                 }
-                List<string> tokens = Split(line.Trim());
-                var go = new GameObject(Unquote(tokens[0]));
+                string[] tokens = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                var go = new GameObject(tokens[0]);
                 stack.RemoveRange(depth, stack.Count - depth);
                 if (depth == 0)
                 {
@@ -50,8 +46,7 @@ namespace UnityEngine
                     stack[depth - 1].transform.children.Add(go.transform);
                 }
                 stack.Add(go);
-                GameObject root = stack[0];
-                for (int i = 1; i < tokens.Count; i++)
+                for (int i = 1; i < tokens.Length; i++)
                 {
                     string token = tokens[i];
                     int eq = token.IndexOf('=');
@@ -64,7 +59,7 @@ namespace UnityEngine
                     string raw = token.Substring(eq + 1);
                     if (key == "active")
                     {
-                        if (go == root)
+                        if (depth == 0)
                         {
                             go.viewActive = bool.Parse(raw);
                         }
@@ -75,15 +70,15 @@ namespace UnityEngine
                     }
                     else if (key == "pos")
                     {
-                        go.transform.localPosition = (Vector3)Convert(raw, typeof(Vector3), go, root);
+                        go.transform.localPosition = (Vector3)Convert(raw, typeof(Vector3), go);
                     }
                     else if (key == "scale")
                     {
-                        go.transform.localScale = (Vector3)Convert(raw, typeof(Vector3), go, root);
+                        go.transform.localScale = (Vector3)Convert(raw, typeof(Vector3), go);
                     }
                     else
                     {
-                        sets.Add(() => Assign(go, root, key, raw, where));
+                        sets.Add(() => Assign(go, key, raw, where));
                     }
                 }
             }
@@ -94,11 +89,11 @@ namespace UnityEngine
             return stack.Count > 0 ? stack[0] : null;
         }
 
-        static void Assign(GameObject go, GameObject root, string key, string raw, string where)
+        static void Assign(GameObject go, string key, string raw, string where)
         {
             int dot = key.LastIndexOf('.');
             string typeName = dot < 0 ? "" : key.Substring(0, dot);
-            Component target = go.components.Find(c => IsNamed(c.GetType(), typeName));
+            Component target = go.components.Find(c => c.GetType().Name == typeName);
             if (target == null)
             {
                 throw new FormatException(where + ": no component " + typeName);
@@ -113,7 +108,7 @@ namespace UnityEngine
                 {
                     try
                     {
-                        object value = Convert(raw, f != null ? f.FieldType : p.PropertyType, go, root);
+                        object value = Convert(raw, f != null ? f.FieldType : p.PropertyType, go);
                         if (f != null)
                         {
                             f.SetValue(target, value);
@@ -133,123 +128,23 @@ namespace UnityEngine
             throw new FormatException(where + ": no member " + key);
         }
 
-        static bool IsNamed(Type type, string name)
+        static object Convert(string raw, Type type, GameObject go)
         {
-            for (; type != null; type = type.BaseType)
-            {
-                if (type.Name == name || type.FullName == name)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        static object Convert(string raw, Type type, GameObject go, GameObject root)
-        {
-            if (raw.StartsWith("\""))
-            {
-                return Unquote(raw);
-            }
-            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && typeof(IList).IsAssignableFrom(type) ? type.GetGenericArguments()[0] : null;
-            if (element != null)
-            {
-                string[] items = raw.Length == 0 ? new string[0] : raw.Split(',');
-                IList list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-                for (int i = 0; i < items.Length; i++)
-                {
-                    object value = Convert(items[i], element, go, root);
-                    if (type.IsArray)
-                    {
-                        list[i] = value;
-                    }
-                    else
-                    {
-                        list.Add(value);
-                    }
-                }
-                return list;
-            }
             if (raw.StartsWith("@"))
             {
-                string path = raw.Substring(1);
-                Transform from = path.StartsWith("/") ? root.transform : go.transform;
-                path = path.TrimStart('/');
-                Transform t = path.Length == 0 ? from : from.Find(path);
+                Transform t = go.transform.Find(raw.Substring(1));
                 if (t == null)
                 {
                     throw new FormatException("no object at " + raw);
                 }
-                return type == typeof(GameObject) ? t.gameObject : type == typeof(Transform) ? t : (object)t.GetComponent(type);
+                return t.GetComponent(type);
             }
-            if (type == typeof(string))
-            {
-                return raw;
-            }
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, raw, true);
-            }
-            if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
+            if (type == typeof(Vector3))
             {
                 float[] v = Array.ConvertAll(raw.Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
-                if (type == typeof(Color))
-                {
-                    return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f);
-                }
-                Vector3 v3 = new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0);
-                return type == typeof(Vector3) ? v3 : (object)(Vector2)v3;
+                return new Vector3(v[0], v[1], v[2]);
             }
             return System.Convert.ChangeType(raw, type, CultureInfo.InvariantCulture);
-        }
-
-        static List<string> Split(string line)
-        {
-            var tokens = new List<string>();
-            var sb = new StringBuilder();
-            bool quoted = false;
-            for (int i = 0; i < line.Length; i++)
-            {
-                char c = line[i];
-                if (c == ' ' && !quoted)
-                {
-                    if (sb.Length > 0)
-                    {
-                        tokens.Add(sb.ToString());
-                    }
-                    sb.Clear();
-                    continue;
-                }
-                if (c == '"')
-                {
-                    quoted = !quoted;
-                }
-                else if (c == '\\' && quoted && i + 1 < line.Length)
-                {
-                    sb.Append(c);
-                    c = line[++i];
-                }
-                sb.Append(c);
-            }
-            if (sb.Length > 0)
-            {
-                tokens.Add(sb.ToString());
-            }
-            return tokens;
-        }
-
-        static string Unquote(string s)
-        {
-            if (!s.StartsWith("\""))
-            {
-                return s;
-            }
-            var sb = new StringBuilder();
-            for (int i = 1; i < s.Length - 1; i++)
-            {
-                sb.Append(s[i] == '\\' ? s[++i] : s[i]);
-            }
-            return sb.ToString();
         }
 
         static Type FindType(string name)

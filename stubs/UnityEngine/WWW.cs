@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         readonly Task m_task;
         byte[] m_bytes = new byte[0];
@@ -42,11 +42,6 @@ namespace UnityEngine
 
         public string error { get; private set; }
 
-        public bool isDone
-        {
-            get { return m_task.IsCompleted; }
-        }
-
         public byte[] bytes
         {
             get { Wait(); return m_bytes; }
@@ -73,10 +68,6 @@ namespace UnityEngine
             {
                 error = "timeout";
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }
