@@ -26,16 +26,16 @@ public class DevPanelTests
 	static void OpenPanel()
 	{
 		if (!HudManager.Instance.IsMainMuneShowingExtend)
-			RewardTests.Tap("MainBtn");
-		RewardTests.Tap("SettingBtn");
-		RewardTests.Tap("DevelopBtn");
+			Game.Tap("MainBtn");
+		Game.Tap("SettingBtn");
+		Game.Tap("DevelopBtn");
 		Assert.True(Panel.Visible);
 	}
 
 	static void Enter(string field, string text, string button)
 	{
 		Assert.True(UIHost.Type(field, text));
-		RewardTests.Tap(button);
+		Game.Tap(button);
 	}
 
 	[Fact] public void SetProgressSavesStagesAndMovesMap() => Sandbox.Run(nameof(SetProgressSavesStagesAndMovesMap_Body));
@@ -43,7 +43,7 @@ public class DevPanelTests
 	{
 		ToMap();
 		OpenPanel();
-		RewardTests.Tap("OKBtn4");
+		Game.Tap("OKBtn4");
 		Assert.True(Panel.Visible);
 		Assert.Equal(1, LocalUser.Current.StageAvailableCount);
 
@@ -107,7 +107,7 @@ public class DevPanelTests
 	{
 		ToMap();
 		OpenPanel();
-		RewardTests.Tap("OKBtn5");
+		Game.Tap("OKBtn5");
 		Assert.IsType<GameStateDefaultImpl>(BaseApplication.BaseSingleton.mCurGameState);
 		Assert.Equal(9999, GameLogic.Singleton.PlayingStageData.StageNum);
 		Assert.True(UIWindowManager.Singleton.IsVisible<UIGameBottom>());
@@ -121,7 +121,7 @@ public class DevPanelTests
 		Enter("GoldTxt", "500", "OKBtn2");
 		Assert.Equal(500, (int)LocalUser.Current.Coins);
 		Assert.Equal("500", HudManager.Instance.GetChildComponent<UILabel>("CoinNum").text);
-		RewardTests.Tap("OKBtn2");
+		Game.Tap("OKBtn2");
 		Assert.Equal(500, DB.GetInt("Coins"));
 		Assert.True(Panel.Visible);
 	}
@@ -140,9 +140,9 @@ public class DevPanelTests
 	static void TutorialToggleShowsStateAndCloseStartsMapTutorial_Body()
 	{
 		ToMap();
-		RewardTests.Tap("NextBtn");
+		Game.Tap("NextBtn");
 		OpenPanel();
-		RewardTests.Tap("FtueOpen");
+		Game.Tap("FtueOpen");
 		Assert.False(GlobalVars.UseFTUE);
 		Assert.Equal("Radio_Close", Panel.GetChildComponent<UISprite>("FtueOpen").spriteName);
 		Enter("StageTxt1", "2", "OKBtn4");
@@ -151,7 +151,7 @@ public class DevPanelTests
 
 		OpenPanel();
 		Assert.Equal("Radio_Close", Panel.GetChildComponent<UISprite>("FtueOpen").spriteName);
-		RewardTests.Tap("FtueOpen");
+		Game.Tap("FtueOpen");
 		Assert.Equal("Radio_Open", Panel.GetChildComponent<UISprite>("FtueOpen").spriteName);
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(3f);
@@ -182,11 +182,11 @@ public class DevPanelTests
 		Assert.Equal("新增关卡", Text(Prompt, "MessageLabel"));
 		Assert.Equal(string.Format(Localization.Get("VersionCompare"), "1.2.0", "1.3.0"), Text(Prompt, "VersionLabel"));
 		Assert.Equal(Today, DB.GetInt("LastShowNewVersionDay"));
-		RewardTests.Tap("CancelBtn");
+		Game.Tap("CancelBtn");
 		Assert.False(Prompt.Visible);
 		Assert.Null(EngineHost.OpenedURL);
 		LoginState.Instance.PopUpWindow(Prompt);
-		RewardTests.Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(Prompt.Visible || EngineHost.QuitRequested);
 		Assert.Equal("http://localhost/new", EngineHost.OpenedURL);
 	}
@@ -198,7 +198,7 @@ public class DevPanelTests
 		Assert.Equal(Localization.Get("VersionTooLow"), Text(Prompt, "MessageLabel"));
 		Assert.False(UIHost.Click("CancelBtn"));
 		Assert.False(DB.HasKey("LastShowNewVersionDay"));
-		RewardTests.Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal("http://localhost/new", EngineHost.OpenedURL);
 		Assert.True(EngineHost.QuitRequested);
 	}

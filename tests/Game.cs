@@ -17,6 +17,15 @@ public static class Game
 	}
 
 	/// <summary>
+	/// A click on the shown object of that name (it must exist), then some frames.
+	/// </summary>
+	public static void Tap(string name, float seconds = 1f)
+	{
+		Xunit.Assert.True(UIHost.Click(name), name);
+		EngineHost.Run(seconds);
+	}
+
+	/// <summary>
 	/// The back key, then half a second of frames.
 	/// </summary>
 	public static void Back()

@@ -14,12 +14,6 @@ public class HudTests
 
 	static bool Shown<T>() where T : UIWindow, new() => Get<T>().Visible;
 
-	static void Back()
-	{
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(0.5f);
-	}
-
 	[Fact]
 	public void HeartsCountdownAndCoinsShow() => Sandbox.Run(nameof(HeartsCountdownAndCoinsShow_Body));
 
@@ -140,7 +134,7 @@ public class HudTests
 			Assert.True(windows[i].Visible, buttons[i]);
 			if (buttons[i] == "ShopBtn")
 				Assert.True(windows[i].GetChildComponent<Transform>("GiftPanel").gameObject.activeSelf);
-			Back();
+			Game.Back();
 		}
 
 		CloudLoginManager.Instance.LogOut();
@@ -181,7 +175,7 @@ public class HudTests
 		UIHost.Click("GoodJobBtn");
 		EngineHost.Run(5f);
 		Assert.False(Active("CoinBoard"));
-		Back();
+		Game.Back();
 		Assert.True(Active("CoinBoard") && Active("MainBtn"));
 		Assert.Equal(0, FlyEffectManager.Singleton.GetFlyingEffectCount());
 	}

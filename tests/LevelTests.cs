@@ -18,22 +18,16 @@ public class LevelTests
 	internal static void EnterLevel()
 	{
 		RewardTests.ToMap();
-		RewardTests.Tap("NextBtn");
-		RewardTests.Tap("PlayBtn");
+		Game.Tap("NextBtn");
+		Game.Tap("PlayBtn");
 		Assert.IsType<GameStateDefaultImpl>(BaseApplication.BaseSingleton.mCurGameState);
-	}
-
-	static void Back()
-	{
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(0.2f);
 	}
 
 	[Fact] public void PlayEntersLevelAndStartsOnThirdFrame() => Sandbox.Run(nameof(PlayEntersLevelAndStartsOnThirdFrame_Body));
 	static void PlayEntersLevelAndStartsOnThirdFrame_Body()
 	{
 		RewardTests.ToMap();
-		RewardTests.Tap("NextBtn");
+		Game.Tap("NextBtn");
 		Assert.True(UIHost.Click("PlayBtn"));
 		Assert.True(GlobalVars.IsLoading);
 		Assert.Equal(TAppFlow.GameMode_Normal, GlobalVars.CurAppFlow);
@@ -119,14 +113,14 @@ public class LevelTests
 	static void QuitLevelThenRetryOrBackToMap_Body()
 	{
 		EnterLevel();
-		RewardTests.Tap("MainBtn");
+		Game.Tap("MainBtn");
 		Assert.True(GameLogic.Singleton.IsPaused);
-		RewardTests.Tap("Out1Btn");
+		Game.Tap("Out1Btn");
 		Assert.True(Shown<UIQuitGame>());
-		RewardTests.Tap("CloseBtn");
+		Game.Tap("CloseBtn");
 		Assert.False(Shown<UIQuitGame>() || GameLogic.Singleton.IsPaused);
 
-		Back();
+		Game.Back();
 		Assert.True(UIHost.Click("QuitBtn"));
 		Assert.False(Shown<UIQuitGame>() || Shown<UIGameBottom>());
 		Assert.Equal(TGameFailReason.QuitBySelf, GameLogic.Singleton.GetFailReason());
@@ -136,15 +130,15 @@ public class LevelTests
 		Assert.False(Shown<UIStageTarget>());
 		Assert.True(Shown<UIRetry>());
 
-		RewardTests.Tap("NextBtn");
-		RewardTests.Tap("RetryBtn");
-		RewardTests.Tap("PlayBtn");
+		Game.Tap("NextBtn");
+		Game.Tap("RetryBtn");
+		Game.Tap("PlayBtn");
 		Assert.True(Shown<UIGameBottom>());
 		Assert.Equal(TGameFailReason.None, GameLogic.Singleton.GetFailReason());
 
-		Back();
-		RewardTests.Tap("QuitBtn", 2f);
-		RewardTests.Tap("BackBtn");
+		Game.Back();
+		Game.Tap("QuitBtn", 2f);
+		Game.Tap("BackBtn");
 		Assert.Same(LoginState.Instance, BaseApplication.BaseSingleton.mCurGameState);
 		Assert.Equal(TAppFlow.Map, GlobalVars.CurAppFlow);
 		Assert.False(State.GameArea.activeSelf);
@@ -158,17 +152,17 @@ public class LevelTests
 		EnterLevel();
 		GlobalVars.CurAppFlow = TAppFlow.GameMode_Challenge;
 		UIMessageBox box = Window<UIMessageBox>();
-		Back();
+		Game.Back();
 		Assert.Equal(Localization.Get("UIChallengeQuitAlert"), Text(box, "MessageLabel"));
-		Back();
+		Game.Back();
 		Assert.False(box.Visible);
-		Back();
-		RewardTests.Tap("LeftBtn");
+		Game.Back();
+		Game.Tap("LeftBtn");
 		Assert.False(box.Visible);
 		Assert.IsType<GameStateDefaultImpl>(BaseApplication.BaseSingleton.mCurGameState);
 		Assert.False(DB.HasKey("ChallengeRank"));
 
-		Back();
+		Game.Back();
 		Assert.True(UIHost.Click("RightBtn"));
 		Assert.True(DB.HasKey("ChallengeRank"));
 		Assert.True(GlobalVars.IsLoading);
@@ -183,38 +177,38 @@ public class LevelTests
 	{
 		EnterLevel();
 		GlobalVars.IsLoading = true;
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIQuitGame>());
 		GlobalVars.IsLoading = false;
 
 		UIGameBottom bottom = Window<UIGameBottom>();
 		bottom.IsItemShown = true;
 		GlobalVars.UsingItem = PurchasedItem.Hammer;
-		Back();
+		Game.Back();
 		Assert.False(bottom.IsItemShown || Shown<UIQuitGame>());
 		Assert.Equal(PurchasedItem.None, GlobalVars.UsingItem);
 
 		UIMessageBox.Show("box");
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIMessageBox>() || Shown<UIQuitGame>());
-		Back();
+		Game.Back();
 		Assert.True(Shown<UIQuitGame>());
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIQuitGame>() || GameLogic.Singleton.IsPaused);
 
 		State.PopUpRetryUI(false);
-		Back();
+		Game.Back();
 		Assert.True(Shown<UIFTUENew>() && Shown<UIRetry>());
-		RewardTests.Tap("NextBtn");
+		Game.Tap("NextBtn");
 		State.PopUpGetItemUI();
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIGetItem>());
 		Assert.True(Shown<UIRetry>());
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIRetry>());
 
 		State.PopUpChallengeStageUI();
-		Back();
+		Game.Back();
 		Assert.False(Shown<UIChallengeStage>());
 	}
 }

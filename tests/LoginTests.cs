@@ -13,12 +13,6 @@ public class LoginTests
 		Game.Boot();
 	}
 
-	static void Tap(string name, float seconds = 1)
-	{
-		Assert.True(UIHost.Click(name), name);
-		EngineHost.Run(seconds);
-	}
-
 	static string ConnectText()
 	{
 		return UIWindowManager.Singleton.GetUIWindow<UISocialLoginConnect>().GetChildComponent<UILabel>("IntroduceLabel").text;
@@ -31,9 +25,9 @@ public class LoginTests
 
 	static void SignInToMap(string button)
 	{
-		Tap(button, 2);
-		Tap("OKBtn", 2);
-		Tap("NextBtn", 2);
+		Game.Tap(button, 2);
+		Game.Tap("OKBtn", 2);
+		Game.Tap("NextBtn", 2);
 		Assert.Equal(TAppFlow.Map, GlobalVars.CurAppFlow);
 	}
 
@@ -45,14 +39,14 @@ public class LoginTests
 	static void SignInNewPlayerSeesComicThenMap_Body(string sdk, string button, string account, string text)
 	{
 		Boot(sdk);
-		Tap(button, 2);
+		Game.Tap(button, 2);
 		Assert.Equal(text, ConnectText());
 		Assert.True(UIWindowManager.Singleton.GetUIWindow<UISocialLoginConnect>().GetChildComponent<SocialHeadTexture>("SocialHead").gameObject.activeSelf);
 		Assert.Equal(account, CloudLoginManager.Instance.CurrentUser.Account);
-		Tap("OKBtn", 2);
+		Game.Tap("OKBtn", 2);
 		Assert.True(Shown<UIComic>());
 		Assert.False(Shown<UILogin>());
-		Tap("NextBtn", 2);
+		Game.Tap("NextBtn", 2);
 		Assert.False(Shown<UIComic>());
 		Assert.Equal(TAppFlow.Map, GlobalVars.CurAppFlow);
 	}
@@ -64,8 +58,8 @@ public class LoginTests
 	{
 		CloudServer.SaveUser("{\"UserId\":\"u9\",\"Account\":\"qq_ann\",\"AvailabeStage\":5,\"FinishedStageCount\":4}");
 		Boot("ysdk");
-		Tap("QQBtn", 2);
-		Tap("OKBtn", 2);
+		Game.Tap("QQBtn", 2);
+		Game.Tap("OKBtn", 2);
 		Assert.False(Shown<UIComic>());
 		Assert.Equal(TAppFlow.Map, GlobalVars.CurAppFlow);
 		Assert.Equal(5, LocalUser.Current.StageAvailableCount);
@@ -73,7 +67,7 @@ public class LoginTests
 		SocialLoginManager.Instance.LogOut();
 		EngineHost.Run(1);
 		Assert.True(Shown<UILogin>());
-		Tap("QQBtn", 2);
+		Game.Tap("QQBtn", 2);
 		Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);
 		Assert.Single(Device.Calls, "Login 1");
 		Assert.False(Shown<UISocialLoginConnect>());
@@ -89,7 +83,7 @@ public class LoginTests
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Boot("ysdk");
-		Tap("QQBtn", 2);
+		Game.Tap("QQBtn", 2);
 		Assert.Equal(SocialLoginState.LoginingToKii, SocialLoginManager.Instance.CurrentLoginState);
 		Assert.Equal("正在读取QQ账号数据…", ConnectText());
 		if (networkBack)
@@ -114,13 +108,13 @@ public class LoginTests
 	static void DesktopLoginFailsAfterFortySeconds_Body()
 	{
 		Game.Boot();
-		Tap("QQBtn");
+		Game.Tap("QQBtn");
 		Assert.Equal("正在连接QQ…", ConnectText());
 		EngineHost.Run(38);
 		Assert.Equal(SocialLoginState.LoginingToSDK, SocialLoginManager.Instance.CurrentLoginState);
 		EngineHost.Run(2);
 		Assert.Equal("QQ登录失败", ConnectText());
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(Shown<UISocialLoginConnect>());
 		Assert.True(Shown<UILogin>());
 	}
@@ -133,18 +127,18 @@ public class LoginTests
 		Boot("ysdk");
 		SignInToMap("QQBtn");
 		LocalUser.Current.StageAvailableCount = 3;
-		Tap("MainBtn");
-		Tap("SettingBtn");
-		Tap("LogoutBtn");
+		Game.Tap("MainBtn");
+		Game.Tap("SettingBtn");
+		Game.Tap("LogoutBtn");
 		UISocialLogout logout = UIWindowManager.Singleton.GetUIWindow<UISocialLogout>();
 		Application.internetReachability = NetworkReachability.NotReachable;
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal("上传失败，请重试", logout.GetChildComponent<UILabel>("MessageLabel").text);
 		Assert.True(logout.GetChildComponent<UIButton>("OKBtn").gameObject.activeSelf);
 		Assert.True(Shown<UISocialLogout>());
 
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Tap("OKBtn", 2);
+		Game.Tap("OKBtn", 2);
 		Assert.True(Shown<UILogin>());
 		Assert.False(Shown<UISocialLogout>());
 		Assert.False(Shown<UIFTUENew>());
@@ -167,7 +161,7 @@ public class LoginTests
 		Assert.False(EngineHost.QuitRequested);
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.True(EngineHost.QuitRequested);
 	}
 
@@ -193,8 +187,8 @@ public class LoginTests
 	{
 		Boot("ysdk");
 		SignInToMap("QQBtn");
-		Tap("MainBtn");
-		Tap("SettingBtn");
+		Game.Tap("MainBtn");
+		Game.Tap("SettingBtn");
 		TalvaTraBinding.Instance.PaymentResultCallback("10003");
 		EngineHost.Run(1);
 		Assert.False(Shown<UISetting>());
@@ -213,11 +207,11 @@ public class LoginTests
 		WGPlatform.Instance.WakeUp(ePlatform.ePlatform_Weixin, "bob");
 		EngineHost.Run(1);
 		Assert.True(Shown<UIMessageBox>());
-		Tap("LeftBtn", 3);
+		Game.Tap("LeftBtn", 3);
 		Assert.Equal("微信登录成功，欢迎你，bob", ConnectText());
 		Assert.Equal("wx_bob", CloudLoginManager.Instance.CurrentUser.Account);
 		Assert.Equal(1, LocalUser.Current.StageAvailableCount);
-		Tap("OKBtn", 2);
+		Game.Tap("OKBtn", 2);
 		Assert.True(Shown<UIComic>());
 	}
 
@@ -243,8 +237,8 @@ public class LoginTests
 	static void BackOnComicGoesToMap_Body()
 	{
 		Boot("ysdk");
-		Tap("QQBtn", 2);
-		Tap("OKBtn", 2);
+		Game.Tap("QQBtn", 2);
+		Game.Tap("OKBtn", 2);
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1);
 		Assert.False(Shown<UIComic>());

@@ -7,6 +7,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 using static RewardTests;
+using static Game;
 
 public class ProfileTests
 {

@@ -18,18 +18,12 @@ public class RewardTests
 		Application.platform = RuntimePlatform.Android;
 		Device.SdkName = "ysdk";
 		Game.Boot();
-		Tap("QQBtn", 3f);
+		Game.Tap("QQBtn", 3f);
 		if (UIWindowManager.Singleton.IsVisible<UISocialLoginConnect>())
-			Tap("OKBtn", 2f);
+			Game.Tap("OKBtn", 2f);
 		if (UIWindowManager.Singleton.IsVisible<UIComic>())
-			Tap("NextBtn", 2f);
+			Game.Tap("NextBtn", 2f);
 		Assert.Equal(TAppFlow.Map, GlobalVars.CurAppFlow);
-	}
-
-	internal static void Tap(string name, float wait = 1f)
-	{
-		Assert.True(UIHost.Click(name), name);
-		EngineHost.Run(wait);
 	}
 
 	internal static void SetDay(string day) => File.WriteAllText(CloudServer.FilePath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(CloudServer.FilePath), "\"Time\": *\"[^\"]*\"", "\"Time\":\"" + day + "T10:00:00\""));
@@ -42,7 +36,7 @@ public class RewardTests
 	static void DailySignInClaimsToday_Body()
 	{
 		ToMap();
-		Tap("DailyRewardBtn");
+		Game.Tap("DailyRewardBtn");
 		UIDailyRewards daily = UIWindowManager.Singleton.GetUIWindow<UIDailyRewards>();
 		Assert.True(daily.Visible);
 		Transform day1 = daily.GetChildComponent<Transform>("Day1Board");
@@ -58,7 +52,7 @@ public class RewardTests
 		Assert.Equal(240305, DB.GetInt("DailyGetRewardDay"));
 		Assert.True(UIToolkits.FindComponent<UISprite>(day1, "Checked").gameObject.activeSelf);
 		Assert.Equal("明日继续", daily.GetChildComponent<UILabel>("OKBtnTxt").text);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(daily.Visible);
 		Assert.Equal(100, (int)LocalUser.Current.Coins);
 		Assert.True(UIWindowManager.Singleton.IsVisible<UIVIPAd>());
@@ -69,32 +63,32 @@ public class RewardTests
 	{
 		DB.SetLong("VipExpireTime", new DateTime(2024, 4, 1).Ticks);
 		ToMap();
-		Tap("VipBtn");
+		Game.Tap("VipBtn");
 		UIVipRewards vip = UIWindowManager.Singleton.GetUIWindow<UIVipRewards>();
 		Assert.True(vip.Visible);
 		Assert.Equal("ItemGold", vip.GetChildComponent<UISprite>("ItemImg").spriteName);
 		Assert.Equal("x100", vip.GetChildComponent<UILabel>("ItemNum").text);
 		Assert.Equal("领取", vip.GetChildComponent<UILabel>("OKText").text);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(vip.Visible);
 		Assert.Equal(100, (int)LocalUser.Current.Coins);
 		Assert.Equal(1, DB.GetInt("VipRewardedDay"));
 		Assert.Equal(240305, DB.GetInt("VipGetRewardDay"));
-		Tap("VipBtn");
+		Game.Tap("VipBtn");
 		Assert.Equal("明日继续", vip.GetChildComponent<UILabel>("OKText").text);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(vip.Visible);
 		Assert.Equal(1, DB.GetInt("VipRewardedDay"));
 		SetDay("2024-03-06");
-		Tap("VipBtn");
+		Game.Tap("VipBtn");
 		Assert.Equal("Hammer", vip.GetChildComponent<UISprite>("ItemImg").spriteName);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal(1, Item(PurchasedItem.Hammer));
 		Assert.Equal(2, DB.GetInt("VipRewardedDay"));
 		SetDay("2024-04-02");
-		Tap("VipBtn");
+		Game.Tap("VipBtn");
 		Assert.True(UIWindowManager.Singleton.IsVisible<UIVIPAd>());
-		Tap("CloseBtn");
+		Game.Tap("CloseBtn");
 		LoginState.Instance.PopUpWindow(vip);
 		Assert.Equal("您不是VIP", vip.GetChildComponent<UILabel>("OKText").text);
 	}
@@ -110,17 +104,17 @@ public class RewardTests
 		Assert.Equal("小兔店员", unlock.GetChildComponent<UILabel>("PetName").text);
 		Assert.Equal(Localization.Get("PetType1"), unlock.GetChildComponent<UILabel>("PetType").text);
 		Assert.Equal("爱心恢复时间缩短1分钟", unlock.GetChildComponent<UILabel>("MessageLabel").text);
-		Tap("TipBtn");
+		Game.Tap("TipBtn");
 		Assert.True(unlock.GetChildComponent<Transform>("LockedTip").gameObject.activeSelf);
-		Tap("LockedTip");
+		Game.Tap("LockedTip");
 		Assert.False(unlock.GetChildComponent<Transform>("LockedTip").gameObject.activeSelf);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal(2, MissionManager.Instance.GetCurMissionID());
 		Assert.Equal(1, ArchivementManager.Instance.CanGetRewardAchivementCount);
 		Assert.Equal("User2", unlock.GetChildComponent<UISprite>("UnlockitemImg").spriteName);
 		Assert.True(unlock.Visible);
 		Assert.Equal(0, ChallengeManager.HasOpenChallenge);
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal(1, ChallengeManager.HasOpenChallenge);
 		Assert.True(UIWindowManager.Singleton.IsVisible<UIChallengeStage>());
 		Assert.Equal("1,1,2,1", DB.GetString("MyPets"));
@@ -140,11 +134,11 @@ public class RewardTests
 	{
 		NoHeartsTapStage1();
 		Assert.True(UIWindowManager.Singleton.IsVisible<UINoMoreHearts>());
-		Tap("WatchVideoBtn");
-		Tap("WatchVideoBtn");
+		Game.Tap("WatchVideoBtn");
+		Game.Tap("WatchVideoBtn");
 		Assert.Contains("Ads.PlayVideo", Device.Calls);
 		Assert.Equal(0, HeartManager.HeartCount);
-		Tap("WatchVideoBtn");
+		Game.Tap("WatchVideoBtn");
 		Assert.Equal(1, HeartManager.HeartCount);
 		Assert.True(DB.HasKey("WatchVideoTime"));
 		Assert.False(UIWindowManager.Singleton.IsVisible<UIWatchVideo>());
@@ -161,7 +155,7 @@ public class RewardTests
 		ToMap();
 		Assert.True(EasyTouch.TouchObject("Stage5"));
 		EngineHost.Run(1f);
-		Tap("PlayBtn", 3f);
+		Game.Tap("PlayBtn", 3f);
 		GameLogic.Singleton.PlayEndGameAnim(true);
 		EngineHost.Run(2f);
 		return UIWindowManager.Singleton.GetUIWindow<UIDevilRewards>();
@@ -174,7 +168,7 @@ public class RewardTests
 		Assert.True(devil.Visible);
 		Assert.Equal("x300", UIToolkits.FindComponent<UILabel>(devil.GetChildComponent<Transform>("Reward0"), "Num").text);
 		Assert.Equal("x30", UIToolkits.FindComponent<UILabel>(devil.GetChildComponent<Transform>("Reward1"), "Num").text);
-		Tap("NextLevelBtn", 0.5f);
+		Game.Tap("NextLevelBtn", 0.5f);
 		Assert.Equal(0, (int)LocalUser.Current.Coins);
 		Assert.False(UIHost.Click("NextLevelBtn"));
 		EngineHost.Run(1.5f);
@@ -207,24 +201,24 @@ public class RewardTests
 		ToMap();
 		UIDailyRewards daily = UIWindowManager.Singleton.GetUIWindow<UIDailyRewards>();
 		Func<int, bool> isChecked = day => UIToolkits.FindComponent<UISprite>(daily.GetChildComponent<Transform>("Day" + day + "Board"), "Checked").gameObject.activeSelf;
-		Tap("DailyRewardBtn");
+		Game.Tap("DailyRewardBtn");
 		Assert.True(isChecked(1));
 		Assert.False(isChecked(2));
 		Application.internetReachability = NetworkReachability.NotReachable;
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal(Localization.Get("NoticeNeedInternet"), Notice());
 		Assert.Equal(7, LocalUser.Current.DailyRewardedDay);
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.Equal(20, DB.GetInt("PetPoint"));
 		Assert.Equal(8, LocalUser.Current.DailyRewardedDay);
 		Assert.True(isChecked(2));
-		Tap("OKBtn");
+		Game.Tap("OKBtn");
 		Assert.False(daily.Visible);
-		Tap("CloseBtn");
+		Game.Tap("CloseBtn");
 		Assert.Equal(20, DB.GetInt("PetPoint"));
 		SetDay("2024-03-06");
-		Tap("DailyRewardBtn");
+		Game.Tap("DailyRewardBtn");
 		Assert.False(isChecked(3));
 		UIHost.Click("OKBtn");
 		Assert.False(daily.GetChildComponent<UIButton>("OKBtn").isEnabled);
@@ -239,14 +233,14 @@ public class RewardTests
 	static void WatchFlagGatesCollect_Body()
 	{
 		NoHeartsTapStage1();
-		Tap("WatchVideoBtn");
-		Tap("CloseBtn");
+		Game.Tap("WatchVideoBtn");
+		Game.Tap("CloseBtn");
 		Assert.False(UIWindowManager.Singleton.IsVisible<UIWatchVideo>());
 		Assert.True(UIWindowManager.Singleton.IsVisible<UINoMoreHearts>());
 		Assert.False(DB.HasKey("WatchVideoTime"));
-		Tap("WatchVideoBtn");
-		Tap("WatchVideoBtn");
-		Tap("CloseBtn");
+		Game.Tap("WatchVideoBtn");
+		Game.Tap("WatchVideoBtn");
+		Game.Tap("CloseBtn");
 		Assert.Equal(1, HeartManager.HeartCount);
 		Assert.False(UIWindowManager.Singleton.IsVisible<UINoMoreHearts>());
 	}

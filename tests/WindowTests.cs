@@ -9,12 +9,6 @@ public class WindowTests
 	static string Text(UIWindow w, string name) => w.GetChildComponent<UILabel>(name).text;
 	static bool Shown(UIWindow w, string name) => w.GetChildComponent<Transform>(name).gameObject.activeInHierarchy;
 
-	static void Press(string name)
-	{
-		Assert.True(UIHost.Click(name));
-		EngineHost.Run(0.5f);
-	}
-
 	[Fact] public void MessageCallbackRunsWhenBoxCloses() => Sandbox.Run(nameof(MessageCallbackRunsWhenBoxCloses_Body));
 	static void MessageCallbackRunsWhenBoxCloses_Body()
 	{
@@ -26,7 +20,7 @@ public class WindowTests
 		Assert.True(Shown(Box, "MidBtn"));
 		Assert.False(Shown(Box, "LeftBtn") || Shown(Box, "RightBtn"));
 		Assert.Equal(0, done);
-		Press("MidBtn");
+		Game.Tap("MidBtn", 0.5f);
 		Assert.False(Box.Visible);
 		Assert.Equal(1, done);
 
@@ -59,10 +53,10 @@ public class WindowTests
 		Assert.False(Shown(Box, "MidBtn"));
 		Assert.Equal("取消", Box.GetChildComponent<Transform>("LeftBtn").FindComponent<UILabel>().text);
 		Assert.Equal("Yes", Box.GetChildComponent<Transform>("RightBtn").FindComponent<UILabel>().text);
-		Press("LeftBtn");
+		Game.Tap("LeftBtn", 0.5f);
 		Assert.Equal(1, left);
 		Assert.True(Box.Visible);
-		Press("RightBtn");
+		Game.Tap("RightBtn", 0.5f);
 		Assert.False(Box.Visible);
 		Assert.Null(PopUp);
 	}
@@ -74,11 +68,11 @@ public class WindowTests
 		int mid = 0;
 		UIMessageBox.Show("Update now");
 		UIMessageBox.SetMidButtonAction(() => mid++);
-		Press("MidBtn");
+		Game.Tap("MidBtn", 0.5f);
 		Assert.Equal(1, mid);
 		Assert.False(Box.Visible);
 		UIMessageBox.Show("Update now");
-		Press("MidBtn");
+		Game.Tap("MidBtn", 0.5f);
 		Assert.Equal(1, mid);
 	}
 
@@ -158,7 +152,7 @@ public class WindowTests
 		EngineHost.Run(4.5f);
 		Assert.False(Shown(Wait, "CancelBtn"));
 		EngineHost.Run(1f);
-		Press("CancelBtn");
+		Game.Tap("CancelBtn", 0.5f);
 		Assert.False(Wait.Visible);
 		Assert.Equal(0, done);
 		Wait.StartWaitWithoutPop(60f, "wait");
