@@ -17,11 +17,17 @@ public class UIRetry : UIWindow
             else
                 GameState.Instance.PopNoMoreHeart();
         });
-        AddChildComponentMouseClick("BackBtn", () =>
-        {
-            GameState.Instance.ClosePopUpWindow();
+        AddChildComponentMouseClick("BackBtn", () => GameState.Instance.ClosePopUpWindow());
+    }
+
+    /// <summary>
+    /// Closed while shown (BackBtn or the back key) it leads back to the map; when the stage info
+    /// replaces it, it is hidden first and leads nowhere.
+    /// </summary>
+    public override void OnCloseWindow()
+    {
+        if (Visible)
             GameState.Instance.BackToMap();
-        });
     }
 
     /// <summary>

@@ -23,13 +23,16 @@ public class UIStageInfo : UIWindow
             }, 0f, null);
             GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
         });
-        AddChildComponentMouseClick("CloseBtn", () =>
-        {
-            BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
-            // In a level it follows a lost game, so closing it leaves for the map.
-            if (BaseApplication.BaseSingleton.mCurGameState is GameState)
-                GameState.Instance.BackToMap();
-        });
+        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+
+    /// <summary>
+    /// In a level it follows a lost game, so closing it (CloseBtn or the back key) leaves for the map.
+    /// </summary>
+    public override void OnCloseWindow()
+    {
+        if (Visible && BaseApplication.BaseSingleton.mCurGameState is GameState)
+            GameState.Instance.BackToMap();
     }
 
     public override void OnShow()

@@ -102,7 +102,8 @@ public class LevelTests
 			Assert.True(GameLogic.Singleton.IsPaused);
 			Assert.Equal(c.blur, CameraEffectManager.Singleton.Blured);
 			Assert.Equal(c.hud, Hud());
-			State.ClosePopUpWindow();
+			// Retry and stage info are hidden as the PlayBtn that leads on does (closed, they go to the map).
+			State.ClosePopUpWindow(!c.pausedAfter, false);
 			Assert.False(c.window().Visible);
 			Assert.Equal(c.pausedAfter, GameLogic.Singleton.IsPaused);
 			Assert.Equal(c.pausedAfter ? c.hud : "MainBtn", Hud());
@@ -204,11 +205,26 @@ public class LevelTests
 		Game.Back();
 		Assert.False(Shown<UIGetItem>());
 		Assert.True(Shown<UIRetry>());
-		Game.Back();
-		Assert.False(Shown<UIRetry>());
-
 		State.PopUpChallengeStageUI();
 		Game.Back();
-		Assert.False(Shown<UIChallengeStage>());
+		Assert.False(Shown<UIChallengeStage>() || Shown<UIRetry>());
+
+		// The retry window, and the stage info that its RetryBtn opens, lead back to the map.
+		Action backLeadsToMap = () =>
+		{
+			Game.Back();
+			Assert.Same(LoginState.Instance, BaseApplication.BaseSingleton.mCurGameState);
+			Assert.True(MapShown());
+			Assert.Equal("MainBtn_Map", HudManager.Instance.GetHudTransform("MainBtn").GetComponent<UISprite>().spriteName);
+		};
+		State.PopUpRetryUI(false);
+		Game.Tap("NextBtn");
+		backLeadsToMap();
+		LoginState.Instance.PopUpStageInfo();
+		Game.Tap("PlayBtn");
+		State.PopUpRetryUI(false);
+		Game.Tap("RetryBtn");
+		Assert.True(Shown<UIStageInfo>());
+		backLeadsToMap();
 	}
 }
