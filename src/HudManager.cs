@@ -81,6 +81,25 @@ public class HudManager : UIWindow
         AddChildComponentMouseClick("AddCoinBtn", OnAddCoinClicked);
         AddChildComponentMouseClick("OutBtn", OnQuitClicked);
         AddChildComponentMouseClick("Out1Btn", OnQuitClicked);
+        AddChildComponentMouseClick("MusicBtn", OnMusicClicked);
+        AddChildComponentMouseClick("SoundBtn", () =>
+        {
+            GlobalVars.UseSFX = !GlobalVars.UseSFX;
+            RefreshIcons();
+        });
+    }
+
+    /// <summary>
+    /// Flips the saved music switch: off stops the music, on plays it again.
+    /// </summary>
+    void OnMusicClicked()
+    {
+        GlobalVars.UseMusic = !GlobalVars.UseMusic;
+        if (GlobalVars.UseMusic)
+            AudioController.PlayMusic("MapMusic");
+        else
+            AudioController.StopMusic();
+        RefreshIcons();
     }
 
     void OnAddCoinClicked()

@@ -1,11 +1,14 @@
+using System.Linq;
+
 /// <summary>
-/// Gift-bag board opened from the HUD.
+/// Gift-bag board opened from the HUD: the offer of gift bag 3, whose purchase hides the board.
 /// </summary>
-public class UIGiftBag : UIWindow
+public class UIGiftBag : UIVIPAd
 {
-    public override void OnCreate()
+    public override void OnShow()
     {
-        base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        m_giftbag = CapsConfig.GiftBags.First(b => b.Id == 3);
+        m_callback = () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
+        base.OnShow();
     }
 }

@@ -151,6 +151,48 @@ public class HudTests
 	}
 
 	[Fact]
+	public void GiftBagBoardOffersBagThreeUntilBought() => Sandbox.Run(nameof(GiftBagBoardOffersBagThreeUntilBought_Body));
+
+	static void GiftBagBoardOffersBagThreeUntilBought_Body()
+	{
+		MapTests.SignIn(5, 4, 2);
+		Game.Tap("GiftBagBtn");
+		UIGiftBag offer = Get<UIGiftBag>();
+		Transform second = offer.GetChildComponent<Transform>("RewardItem2");
+		Assert.Equal("1元", offer.GetChildComponent<UILabel>("OKText").text);
+		Assert.Equal("Shuffle x1", second.FindChild<UISprite>("RewardIcon").spriteName + " " + second.FindChild<UILabel>("Num").text);
+		Game.Tap("OKBtn");
+		Assert.Equal(Localization.Get("PurchaseFailed"), Get<UIMessageBox>().GetChildComponent<UILabel>("MessageLabel").text);
+		Game.Back();
+
+		Device.BillingPaid = true;
+		Game.Tap("OKBtn");
+		Assert.False(offer.Visible);
+		Assert.Equal(100, (int)LocalUser.Current.Coins);
+		Assert.Equal(1, DB.GetIntArray("HasBuyGiftBags")[3]);
+		Assert.False(Active("GiftBoard"));
+	}
+
+	[Fact]
+	public void MusicAndSoundButtonsFlipTheirSavedSwitches() => Sandbox.Run(nameof(MusicAndSoundButtonsFlipTheirSavedSwitches_Body));
+
+	static void MusicAndSoundButtonsFlipTheirSavedSwitches_Body()
+	{
+		LevelTests.EnterLevel();
+		Game.Tap("MainBtn");
+		Game.Tap("MusicBtn");
+		Assert.Equal(0, DB.GetInt("UseMusic", 1));
+		Assert.Equal("OptionMusic_Close", Hud.GetChildComponent<UISprite>("MusicBtn").spriteName);
+		Assert.Contains("Audio.StopMusic 0", Device.Calls);
+		Game.Tap("MusicBtn");
+		Assert.Equal("OptionMusic", Hud.GetChildComponent<UISprite>("MusicBtn").spriteName);
+		Assert.Equal("Audio.PlayMusic MapMusic", Device.Calls[Device.Calls.Count - 1]);
+		Game.Tap("SoundBtn");
+		Assert.Equal(0, DB.GetInt("UseSFX", 1));
+		Assert.Equal("OptionSound_Close", Hud.GetChildComponent<UISprite>("SoundBtn").spriteName);
+	}
+
+	[Fact]
 	public void FlownRewardsAndPraiseEndInTheirCallbacks() => Sandbox.Run(nameof(FlownRewardsAndPraiseEndInTheirCallbacks_Body));
 
 	static void FlownRewardsAndPraiseEndInTheirCallbacks_Body()
