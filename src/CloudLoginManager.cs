@@ -250,13 +250,22 @@ public class CloudLoginManager
 
     /// <summary>
     /// One request to the cloud server: call runs after the network delay and returns false when the
-    /// server refuses; a refusal or an unreachable network ends in failedFunc.
+    /// server refuses; a refusal, a server error or an unreachable network ends in failedFunc.
     /// </summary>
     internal void Request(Func<bool> call, Action sucFunc, Action failedFunc)
     {
         Timer.AddDelayFunc(RequestDelay, delegate
         {
-            if (Application.internetReachability != NetworkReachability.NotReachable && call())
+            bool done = false;
+            try
+            {
+                done = Application.internetReachability != NetworkReachability.NotReachable && call();
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("[cloud] " + e.Message);
+            }
+            if (done)
             {
                 if (sucFunc != null)
                 {

@@ -31,14 +31,17 @@ public class LoginState : State
 	}
 
 	/// <summary>
-	/// The back key closes the top pop-up; with none up it asks the SDK to quit the game.
+	/// The back key closes the top pop-up; with none up it asks the SDK to quit the game. The forced
+	/// update prompt ends as its buttons do: the game quits.
 	/// </summary>
 	public override void OnBackKey()
 	{
 		base.OnBackKey();
 		if (GlobalVars.IsLoading || GlobalVars.LockBackButton)
 			return;
-		if (!ClosePopUpWindow())
+		if (GetPopUpWindow() is UINewVersion && DB.GetInt("ForceUpdate") > 0)
+			Application.Quit();
+		else if (!ClosePopUpWindow())
 			TalvaTraBinding.Instance.Exit();
 	}
 

@@ -191,13 +191,16 @@ public class DevPanelTests
 		Assert.Equal("http://localhost/new", EngineHost.OpenedURL);
 	}
 
-	[Fact] public void ForcedPromptHasNoCancelIsNotStampedAndOkQuits() => Sandbox.Run(nameof(ForcedPromptHasNoCancelIsNotStampedAndOkQuits_Body));
-	static void ForcedPromptHasNoCancelIsNotStampedAndOkQuits_Body()
+	[Fact] public void ForcedPromptHasNoCancelIsNotStampedAndOkOrBackQuits() => Sandbox.Run(nameof(ForcedPromptHasNoCancelIsNotStampedAndOkOrBackQuits_Body));
+	static void ForcedPromptHasNoCancelIsNotStampedAndOkOrBackQuits_Body()
 	{
 		BootWithNewVersion(1);
 		Assert.Equal(Localization.Get("VersionTooLow"), Text(Prompt, "MessageLabel"));
 		Assert.False(UIHost.Click("CancelBtn"));
 		Assert.False(DB.HasKey("LastShowNewVersionDay"));
+		Game.Back();
+		Assert.True(EngineHost.QuitRequested && Prompt.Visible);
+		EngineHost.QuitRequested = false;
 		Game.Tap("OKBtn");
 		Assert.Equal("http://localhost/new", EngineHost.OpenedURL);
 		Assert.True(EngineHost.QuitRequested);

@@ -131,13 +131,14 @@ public class LoginTests
 		Game.Tap("SettingBtn");
 		Game.Tap("LogoutBtn");
 		UISocialLogout logout = UIWindowManager.Singleton.GetUIWindow<UISocialLogout>();
-		Application.internetReachability = NetworkReachability.NotReachable;
+		System.IO.File.Delete(CloudServer.FilePath);
+		System.IO.Directory.CreateDirectory(CloudServer.FilePath);
 		Game.Tap("OKBtn");
 		Assert.Equal("上传失败，请重试", logout.GetChildComponent<UILabel>("MessageLabel").text);
 		Assert.True(logout.GetChildComponent<UIButton>("OKBtn").gameObject.activeSelf);
 		Assert.True(Shown<UISocialLogout>());
 
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		System.IO.Directory.Delete(CloudServer.FilePath);
 		Game.Tap("OKBtn", 2);
 		Assert.True(Shown<UILogin>());
 		Assert.False(Shown<UISocialLogout>());
@@ -204,6 +205,7 @@ public class LoginTests
 	{
 		Boot("wechat");
 		SignInToMap("WechatBtn");
+		PaymentManager.GetInstance().AddCoins(150, false);
 		WGPlatform.Instance.WakeUp(ePlatform.ePlatform_Weixin, "bob");
 		EngineHost.Run(1);
 		Assert.True(Shown<UIMessageBox>());
@@ -211,7 +213,11 @@ public class LoginTests
 		Assert.Equal("微信登录成功，欢迎你，bob", ConnectText());
 		Assert.Equal("wx_bob", CloudLoginManager.Instance.CurrentUser.Account);
 		Assert.Equal(1, LocalUser.Current.StageAvailableCount);
+		Assert.Equal(0, (int)LocalUser.Current.Coins);
+		PaymentManager.GetInstance().AddCoins(20, false);
 		Game.Tap("OKBtn", 2);
+		Assert.Equal(20, (int)LocalUser.Current.Coins);
+		Assert.Contains("\"Gold\":20", CloudServer.FindAccount("wx_bob"));
 		Assert.True(Shown<UIComic>());
 	}
 
