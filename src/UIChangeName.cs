@@ -1,5 +1,6 @@
 /// <summary>
-/// Rename: OK saves a non-empty name locally and in the cloud user, then uploads.
+/// Rename: OK saves a non-empty name locally and in the cloud user, then uploads; the profile
+/// under it shows the new name.
 /// </summary>
 public class UIChangeName : UIWindow
 {
@@ -17,6 +18,7 @@ public class UIChangeName : UIWindow
             CloudLoginManager.Instance.CurrentUser.DisplayName = m_nameInput.value;
             CloudLoginManager.Instance.UploadUserData();
             BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
+            UIWindowManager.Singleton.GetUIWindow<UIUserInfo>().ShowDetailsByUserId();
         });
         AddChildComponentMouseClick("CancelBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
     }

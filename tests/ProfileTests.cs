@@ -47,8 +47,7 @@ public class ProfileTests
 		UIHost.Type("NameInput", "Neo");
 		Tap("OKBtn");
 		Assert.Equal("Neo", Cloud("u100001").DisplayName);
-		Tap("CancelBtn");
-		Tap("SocialBtn");
+		Assert.True(Info.Visible);
 		Assert.Equal("Neo", Shown("UserName"));
 	}
 

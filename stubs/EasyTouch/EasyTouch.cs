@@ -10,6 +10,9 @@ namespace HedgehogTeam.EasyTouch
         public static event Action<Gesture> On_SwipeStart;
         public static event Action<Gesture> On_Swipe;
 
+        /// <summary>
+        /// A tap on the shown object of that name, or "parent/name" as the host's screen prints it.
+        /// </summary>
         public static bool TouchObject(string name)
         {
             GameObject target = null;
@@ -17,7 +20,7 @@ namespace HedgehogTeam.EasyTouch
             foreach (GameObject go in EngineHost.AllObjects)
             {
                 Collider collider = go.GetComponent<Collider>();
-                if (go.name == name && go.activeInHierarchy && collider != null && collider.enabled)
+                if ((go.name == name || go.transform.parent != null && go.transform.parent.name + "/" + go.name == name) && go.activeInHierarchy && collider != null && collider.enabled)
                 {
                     target = go;
                 }
