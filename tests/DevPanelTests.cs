@@ -6,12 +6,12 @@ using System.Text;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class DevPanelTests
 {
 	static UIDevelopControl Panel => UIWindowManager.Singleton.GetUIWindow<UIDevelopControl>();
 	static UINewVersion Prompt => UIWindowManager.Singleton.GetUIWindow<UINewVersion>();
-	static string Text(UIWindow w, string name) => w.GetChildComponent<UILabel>(name).text;
 	static int Today => DateTime.Today.DayOfYear;
 
 	/// <summary>

@@ -25,6 +25,10 @@ public static class Game
 		EngineHost.Run(seconds);
 	}
 
+	public static bool Shown<T>() where T : UIWindow => UIWindowManager.Singleton.IsVisible<T>();
+
+	public static string Text(UIWindow window, string name) => window.GetChildComponent<UILabel>(name).text;
+
 	/// <summary>
 	/// The back key, then half a second of frames.
 	/// </summary>

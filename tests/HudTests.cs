@@ -3,6 +3,7 @@ using HedgehogTeam.EasyTouch;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class HudTests
 {
@@ -11,8 +12,6 @@ public class HudTests
 	static bool Active(string name) => Hud.GetHudTransform(name).gameObject.activeInHierarchy;
 
 	static T Get<T>() where T : UIWindow, new() => UIWindowManager.Singleton.GetUIWindow<T>();
-
-	static bool Shown<T>() where T : UIWindow, new() => Get<T>().Visible;
 
 	[Fact]
 	public void HeartsCountdownAndCoinsShow() => Sandbox.Run(nameof(HeartsCountdownAndCoinsShow_Body));

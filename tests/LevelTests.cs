@@ -2,13 +2,12 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class LevelTests
 {
 	static GameState State => GameState.Instance;
-	static bool Shown<T>() where T : UIWindow => UIWindowManager.Singleton.IsVisible<T>();
 	static T Window<T>() where T : UIWindow, new() => UIWindowManager.Singleton.GetUIWindow<T>();
-	static string Text(UIWindow w, string name) => w.GetChildComponent<UILabel>(name).text;
 	static bool MapShown() => EngineHost.AllObjects.Any(o => o.name == "Stage1" && o.activeInHierarchy);
 	static string Hud() => string.Join(",", Array.FindAll(new[] { "CoinBoard", "HeartBoard", "MainBtn" }, n => HudManager.Instance.GetHudTransform(n).gameObject.activeSelf));
 

@@ -2,6 +2,7 @@ using Msdk;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class LoginTests
 {
@@ -16,11 +17,6 @@ public class LoginTests
 	static string ConnectText()
 	{
 		return UIWindowManager.Singleton.GetUIWindow<UISocialLoginConnect>().GetChildComponent<UILabel>("IntroduceLabel").text;
-	}
-
-	static bool Shown<T>() where T : UIWindow
-	{
-		return UIWindowManager.Singleton.IsVisible<T>();
 	}
 
 	static void SignInToMap(string button)

@@ -4,6 +4,7 @@ using HedgehogTeam.EasyTouch;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class MapTests
 {
@@ -35,8 +36,6 @@ public class MapTests
 	static string Notice() => GameObject.Find("InGameNoticeManager/NoticeLabel").GetComponent<UILabel>().text;
 
 	static float CameraZ() => GameObject.Find("CameraTarget").transform.localPosition.z;
-
-	static bool Shown<T>() where T : UIWindow, new() => UIWindowManager.Singleton.GetUIWindow<T>().Visible;
 
 	[Fact]
 	public void MapShowsAreaStagesHeadAndMarkers() => Sandbox.Run(nameof(MapShowsAreaStagesHeadAndMarkers_Body));

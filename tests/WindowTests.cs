@@ -1,12 +1,12 @@
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class WindowTests
 {
 	static UIMessageBox Box => UIWindowManager.Singleton.GetUIWindow<UIMessageBox>();
 	static UIWait Wait => UIWindowManager.Singleton.GetUIWindow<UIWait>();
 	static UIWindow PopUp => LoginState.Instance.GetPopUpWindow();
-	static string Text(UIWindow w, string name) => w.GetChildComponent<UILabel>(name).text;
 	static bool Shown(UIWindow w, string name) => w.GetChildComponent<Transform>(name).gameObject.activeInHierarchy;
 
 	[Fact] public void MessageCallbackRunsWhenBoxCloses() => Sandbox.Run(nameof(MessageCallbackRunsWhenBoxCloses_Body));
