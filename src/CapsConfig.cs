@@ -87,16 +87,7 @@ public class CapsConfig
     /// </summary>
     public static List<string[]> LoadTable(string fileName)
     {
-        List<string[]> rows = new List<string[]>();
-        foreach (string line in ResourceManager.Singleton.LoadTextFile(fileName).Split('\n'))
-        {
-            string[] fields = line.Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            if (fields.Length > 0 && !fields[0].StartsWith("//"))
-            {
-                rows.Add(fields);
-            }
-        }
-        return rows;
+        return new ConfigOperator().ReadTextTable(ResourceManager.Singleton.LoadTextFile(fileName), new string[] { "\t", " " });
     }
 
     /// <summary>
