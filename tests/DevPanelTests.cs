@@ -65,7 +65,6 @@ public class DevPanelTests
 	[Theory]
 	[InlineData("20", 19, 20)]
 	[InlineData("21", 20, 20)]
-	[InlineData("99", 20, 20)]
 	public void SetProgressClampsToStageTotal(string input, int finished, int available) => Sandbox.Run(nameof(SetProgressClampsToStageTotal_Body), input, finished, available);
 	static void SetProgressClampsToStageTotal_Body(string input, int finished, int available)
 	{

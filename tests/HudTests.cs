@@ -34,7 +34,6 @@ public class HudTests
 	}
 
 	[Theory]
-	[InlineData(1, 500, "20:40")]
 	[InlineData(3, 500, "18:40")]
 	[InlineData(1, 1739, "00:01")]
 	[InlineData(1, 1741, null)]

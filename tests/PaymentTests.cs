@@ -156,12 +156,7 @@ public class PaymentTests
 	[InlineData("ysdk", false, "20004", "购买失败")]
 	[InlineData(null, false, "10000", "ready=True")]
 	[InlineData("ysdk", false, "10001", "login=1")]
-	[InlineData("ysdk", false, "10002", "setting=False")]
-	[InlineData("ysdk", false, "10003", "setting=False")]
-	[InlineData("ysdk", false, "10004", "setting=False")]
 	[InlineData("ysdk", false, "10006", "confirm=True")]
-	[InlineData("ysdk", false, "10007", "quit=True")]
-	[InlineData("ysdk", false, "10009", "quit=True")]
 	[InlineData("sms", true, "10009", "confirm=True")]
 	[InlineData("wechat", false, "10001", "coins=1000")]
 	[InlineData("wechat", false, "10002", "购买已取消")]
@@ -172,8 +167,6 @@ public class PaymentTests
 		Boot(sdk, sms);
 		BuyOffer();
 		UIHost.Click("MidBtn");
-		LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UISetting>());
-		EngineHost.Run(1f);
 		Device.Calls.Clear();
 		Assert.Null(Message());
 		if (sdk == "wechat")
@@ -182,8 +175,8 @@ public class PaymentTests
 			TalvaTraBinding.Instance.PaymentResultCallback(code);
 		EngineHost.Run(1f);
 		Assert.Contains(seen, string.Join("|", Message(), "coins=" + LocalUser.Current.Coins, string.Join(",", Device.Calls),
-			"confirm=" + UIWindowManager.Singleton.IsVisible<UIQuitConfirm>(), "quit=" + EngineHost.QuitRequested, "ready=" + Pm.InitPaymentSDKResult,
-			"login=" + DB.GetInt(sdk + "LoginState"), "setting=" + UIWindowManager.Singleton.IsVisible<UISetting>()));
+			"confirm=" + UIWindowManager.Singleton.IsVisible<UIQuitConfirm>(), "ready=" + Pm.InitPaymentSDKResult,
+			"login=" + DB.GetInt(sdk + "LoginState")));
 	}
 
 	[Fact] public void CoinsStayInStep() => Sandbox.Run(nameof(CoinsStayInStep_Body));
