@@ -12,21 +12,21 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public class DB
 {
 	static List<string> m_encryptionField = new List<string>();
-	static List<string> m_gameKeys = new List<string>();
+	static List<string> m_gameKeys = new List<string>(GetStringArray("_GameKeys", ','));
 	
 	/// <summary>
 	/// Call before any read or write, otherwise protected keys are read and written through plain
-	/// PlayerPrefs. Repeated calls append duplicates, which Contains tolerates.
+	/// PlayerPrefs. Repeated calls append duplicates to the protected list, which Contains tolerates.
 	/// </summary>
 	public static void InitEncryptionField(string[] fields)
 	{
 		m_encryptionField.AddRange(fields);
-        m_gameKeys.AddRange(fields);
+        m_gameKeys.AddRange(Array.FindAll(fields, field => !m_gameKeys.Contains(field)));
 	}
 	
 	/// <summary>
-	/// Every write of a new key rewrites the "_GameKeys" index as one comma-joined string, so a key
-	/// containing a comma would split into two entries when read back with GetStringArray.
+	/// Every write of a new key rewrites the "_GameKeys" index (read back when the class loads) as one
+	/// comma-joined string, so a key containing a comma would split into two entries when read back.
 	/// </summary>
 	static void AddGameKey(string key) {
 		if(m_gameKeys.Contains(key)) {
@@ -57,8 +57,8 @@ public class DB
 			return ObscuredPrefs.GetLong(key);
 		}
 	    // Non-protected longs are kept as strings because PlayerPrefs has no long type; a missing
-	    // key yields an empty string, and Convert.ToInt64 throws FormatException on it.
-	    return Convert.ToInt64(PlayerPrefs.GetString(key));
+	    // key reads as 0.
+	    return Convert.ToInt64(PlayerPrefs.GetString(key, "0"));
 	}
 	
 	public static bool SetVector3(string key, Vector3 vector) {
@@ -341,11 +341,11 @@ public class DB
     {
 		float temp = defaultValue;
 		// HasKey checks ObscuredPrefs for protected keys, so a value that only exists in plain
-		// PlayerPrefs gets the default here and is never migrated by the step inside.
-		if(HasKey(key)) {
+		// PlayerPrefs is checked too and migrated by the step inside.
+		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
-					ObscuredPrefs.SetInt(key, PlayerPrefs.GetInt(key));
+					ObscuredPrefs.SetFloat(key, PlayerPrefs.GetFloat(key));
 				}
 				return ObscuredPrefs.GetFloat(key, defaultValue);
 			}
@@ -359,7 +359,7 @@ public class DB
     public static int GetInt(string key, int defaultValue)
     {
 		int temp = defaultValue;
-		if(HasKey(key)) {
+		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
 					ObscuredPrefs.SetInt(key, PlayerPrefs.GetInt(key));
@@ -376,10 +376,10 @@ public class DB
 	public static long GetLong(string key, long defaultValue)
 	{
 		long temp = defaultValue;
-		if(HasKey(key)) {
+		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
-					ObscuredPrefs.SetInt(key, PlayerPrefs.GetInt(key));
+					ObscuredPrefs.SetLong(key, Convert.ToInt64(PlayerPrefs.GetString(key)));
 				}
 				return ObscuredPrefs.GetLong(key, defaultValue);
 			}
@@ -404,7 +404,7 @@ public class DB
     public static string GetString(string key, string defaultValue)
     {
 		string temp = defaultValue;
-		if(HasKey(key)) {
+		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
 					ObscuredPrefs.SetString(key, PlayerPrefs.GetString(key));

@@ -157,10 +157,11 @@ public class StringHelper
     }
 
     /// <summary>
-    /// Shared by both countdown overloads. It holds the last reported second, so secondChange is
-    /// set once each time the value drops by a second or more.
+    /// One for each countdown overload. Each holds the last reported second, so secondChange is
+    /// set once each time the value drops by a second or more; a longer countdown seeds it anew.
     /// </summary>
     private static long m_lastSecond = 0;
+    private static long m_lastRangeSecond = 0;
 
     /// <summary>
     /// 2017-02-16 为了计算倒计时consumabledid数据的时候，需要计算结束时间减去当前时间
@@ -175,22 +176,21 @@ public class StringHelper
         DateTime time = GlobalVars.ServerTime.Date.AddDays(1);
         var now = GlobalVars.ServerTime;
         leftSecond = (long)(time - now).TotalSeconds;
-        if (m_lastSecond == 0)
+        if (m_lastSecond == 0 || leftSecond > m_lastSecond)
         {
             m_lastSecond = leftSecond;
         }
         long h = leftSecond / 3600;
         long m = (leftSecond / 60) % 60;
         long s = leftSecond - h * 3600 - m * 60;
-        // s is negative only when the target has passed. The result then shows 00:00:00 and
-        // leftSecond is forced to 0.
-        if (s < 0)
+        // Once the target has passed, the result shows 00:00:00 and leftSecond is forced to 0.
+        if (leftSecond < 0)
         {
             leftSecond = 0;
             return "00" + ":" + "00" + ":" + "00";
         }
-        // The first call, or any call while m_lastSecond is 0, seeds the value and reports no
-        // change.
+        // The first call, or any call while m_lastSecond is 0 or below the time left, seeds the
+        // value and reports no change.
         if (m_lastSecond - leftSecond >= 1)
         {
             m_lastSecond = leftSecond;
@@ -209,21 +209,21 @@ public class StringHelper
         DateTime time = end;
         var begin = start;
         leftSecond = (long)(time - begin).TotalSeconds;
-        if (m_lastSecond == 0)
+        if (m_lastRangeSecond == 0 || leftSecond > m_lastRangeSecond)
         {
-            m_lastSecond = leftSecond;
+            m_lastRangeSecond = leftSecond;
         }
         long h = leftSecond / 3600;
         long m = (leftSecond / 60) % 60;
         long s = leftSecond - h * 3600 - m * 60;
-        if (s < 0)
+        if (leftSecond < 0)
         {
             leftSecond = 0;
             return "00" + ":" + "00" + ":" + "00";
         }
-        if (m_lastSecond - leftSecond >= 1)
+        if (m_lastRangeSecond - leftSecond >= 1)
         {
-            m_lastSecond = leftSecond;
+            m_lastRangeSecond = leftSecond;
             secondChange = true;
         }
         return h.ToString("D2") + ":" + m.ToString("D2") + ":" + s.ToString("D2");

@@ -97,14 +97,17 @@ public class DataTests
 		DB.SetLong("TestTicks", 1234567890123L);
 		Assert.Equal("1234567890123", PlayerPrefs.GetString("TestTicks"));
 		Assert.Equal(1234567890123L, DB.GetLong("TestTicks"));
-		Assert.Throws<FormatException>(() => DB.GetLong("NoTicks"));
+		Assert.Equal(0L, DB.GetLong("NoTicks"));
 		Assert.Equal(7L, DB.GetLong("NoTicks", 7));
 		Assert.Equal(3, DB.GetInt("NoInt", 3));
 		Assert.Equal("d", DB.GetString("NoString", "d"));
 
 		PlayerPrefs.SetString("TestNick", "Ann");
 		PlayerPrefs.SetFloat("TestSpeed", 2.5f);
-		DB.InitEncryptionField(new[] { "TestNick", "TestSpeed" });
+		PlayerPrefs.SetFloat("TestScale", 0.5f);
+		DB.InitEncryptionField(new[] { "TestNick", "TestSpeed", "TestScale" });
+		Assert.Equal(0.5f, DB.GetFloat("TestScale", 1f));
+		Assert.Equal(0.5f, ObscuredPrefs.GetFloat("TestScale"));
 		Assert.Equal("Ann", DB.GetString("TestNick"));
 		Assert.Equal(2.5f, DB.GetFloat("TestSpeed"));
 		Assert.Equal("Ann", ObscuredPrefs.GetString("TestNick"));
@@ -184,6 +187,9 @@ public class DataTests
 		Assert.Equal("01:01:01", StringHelper.GetTimeCountDownString(start, start.AddSeconds(3661), out left, out changed));
 		Assert.False(changed);
 		Assert.Equal("01:01:00", StringHelper.GetTimeCountDownString(start, start.AddSeconds(3660), out left, out changed));
+		Assert.True(changed);
+		StringHelper.GetTimeCountDownString(start, start.AddSeconds(7200), out left, out changed);
+		Assert.Equal("01:59:59", StringHelper.GetTimeCountDownString(start, start.AddSeconds(7199), out left, out changed));
 		Assert.True(changed);
 		Assert.Equal("00:00:00", StringHelper.GetTimeCountDownString(start, start.AddSeconds(-30), out left, out changed));
 		Assert.Equal(0, left);
