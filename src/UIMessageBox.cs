@@ -125,6 +125,7 @@ public class UIMessageBox : UIWindow
         // This callback runs from OnHide, not from the button, so it also fires when the box is
         // closed by the back key.
         m_Inistance.SetFunc(func);
+        m_Inistance.m_mid = null;
         if (issub)
         {
             BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(m_Inistance);
@@ -140,8 +141,8 @@ public class UIMessageBox : UIWindow
     }
 
     /// <summary>
-    /// Writes straight to the instance without creating it, so call this after Show. The action
-    /// runs at most once; see OnMidButton.
+    /// Writes straight to the instance without creating it, so call this after Show, which clears
+    /// it. The action runs at most once; see OnMidButton.
     /// </summary>
     public static void SetMidButtonAction(System.Action mid)
     {
@@ -275,12 +276,14 @@ public class UIMessageBox : UIWindow
     public override void OnHide()
     {
         base.OnHide();
-        // Runs and then clears the callback, so a second hide does not call it again.
+        // Clears and then runs the callback, so a second hide does not call it again and a box
+        // shown from the callback keeps its own.
         if (this.m_finishedFunc != null)
         {
-            this.m_finishedFunc.Invoke();
+            Action func = this.m_finishedFunc;
+            this.m_finishedFunc = null;
+            func.Invoke();
         }
-        this.m_finishedFunc = null;
         
     }
 

@@ -18,7 +18,7 @@ public class UIWait:UIWindow
     
     /// <summary>
     /// True when the window is shown with ShowWindow instead of the pop-up stack. In that case,
-    /// Cancel and EndWait hide the window rather than closing a pop-up.
+    /// Cancel, EndWait and the timeout hide the window rather than closing a pop-up. OnHide clears it.
     /// </summary>
     private bool m_notPop;
 
@@ -212,7 +212,10 @@ public class UIWait:UIWindow
         // again.
         if (Timer.GetSysTimeSinceStartUp() - m_timeOut > m_waitStartTime && m_waitStartTime > 0)
         {
-            BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
+            if (m_notPop)
+                HideWindow();
+            else
+                BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
             // Finish callbacks are dropped before the timeout callback runs, so a result arriving
             // later cannot trigger them.
             m_finishFunc = null;
@@ -234,13 +237,15 @@ public class UIWait:UIWindow
     }
 
     /// <summary>
-    /// Zeroing both times stops the cancel and timeout checks while the window is hidden.
+    /// Zeroing both times stops the cancel and timeout checks while the window is hidden; the next
+    /// wait starts as a pop-up unless it sets m_notPop again.
     /// </summary>
     public override void OnHide()
     {
         base.OnHide();
         m_cancelTime = 0;
         m_waitStartTime = 0;
+        m_notPop = false;
     }
 
     public override void OnShow()

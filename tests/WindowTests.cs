@@ -33,6 +33,13 @@ public class WindowTests
 		UIMessageBox.ShowConfirmAsWindow("no callback");
 		Box.HideWindow();
 		Assert.Equal(2, done);
+
+		UIMessageBox.Show("first", true, () => UIMessageBox.Show("second", true, () => done++));
+		Game.Tap("MidBtn", 0.5f);
+		Assert.Equal("second", Text(Box, "MessageLabel"));
+		Game.Tap("MidBtn", 0.5f);
+		Assert.False(Box.Visible);
+		Assert.Equal(3, done);
 	}
 
 	[Theory]
@@ -72,6 +79,12 @@ public class WindowTests
 		Assert.Equal(1, mid);
 		Assert.False(Box.Visible);
 		UIMessageBox.Show("Update now");
+		Game.Tap("MidBtn", 0.5f);
+		Assert.Equal(1, mid);
+		UIMessageBox.Show("Update now");
+		UIMessageBox.SetMidButtonAction(() => mid++);
+		Game.Back();
+		UIMessageBox.Show("Other");
 		Game.Tap("MidBtn", 0.5f);
 		Assert.Equal(1, mid);
 	}
@@ -169,13 +182,19 @@ public class WindowTests
 		EngineHost.Run(4f);
 		Assert.Equal(1, timeout);
 		Assert.False(Wait.Visible);
+		Game.Back();
+		UIQuitConfirm quit = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
 		Wait.StartWaitWithoutPop(3f, "wait", () => done++);
 		EngineHost.Run(4f);
-		Assert.True(Wait.Visible);
-		Assert.Equal(Localization.Get("ServerTimeOut"), Text(Wait, "IntroduceLabel"));
-		Assert.True(Shown(Wait, "CancelBtn"));
+		Assert.False(Wait.Visible);
+		Assert.Same(quit, PopUp);
+		Assert.True(quit.Visible);
 		Wait.EndWaitWithoutPop();
 		Assert.Equal(0, done);
 		Assert.Equal(1, timeout);
+		Wait.StartWait(60f, "wait");
+		Wait.EndWait();
+		Assert.Same(quit, PopUp);
+		Assert.False(Wait.Visible);
 	}
 }
