@@ -352,8 +352,9 @@ public class SocialLoginManager
         Debug.Log("[socialLogin]resume time delay " + (Time.realtimeSinceStartup - m_pauseTime));
         // Time spent paused is added to the stage start, so backgrounding the app does not trigger
         // the timeout. Example: stage starts at 10 s, paused 30 s, so the timeout fires at 80 s
-        // instead of 50 s.
-        m_curLoginStateStartTime += Time.realtimeSinceStartup - m_pauseTime;
+        // instead of 50 s. A start of 0 (timeout switched off) stays 0.
+        if (m_curLoginStateStartTime > 0)
+            m_curLoginStateStartTime += Time.realtimeSinceStartup - m_pauseTime;
     }
 
     public void SetLoginPlatform(int platform)
@@ -401,9 +402,11 @@ public class SocialLoginManager
         {
             DB.DeleteAll();
         }
-        // Already on the login screen: the callback runs now and no scene change is made.
+        // Already on the login screen: the loading screen goes, the callback runs now and no scene
+        // change is made.
         if (UIWindowManager.Singleton.IsVisible<UILogin>())
         {
+            UILoading.HideLoading();
             if (callback != null)
                 callback();
             return;

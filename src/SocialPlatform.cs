@@ -149,6 +149,8 @@ public abstract class SocialPlatform
                     // advance the state.
                     if (GlobalVars.ShutDownSocialConnecting) return;
                     CurLoginState = SocialLoginingState.LoginingToSocialSuc;
+                    if (callback != null)
+                        callback();
                 });
             }
         }
@@ -484,6 +486,7 @@ public abstract class SocialPlatform
                 OnError();
                 OnError = null;
             }
+            yield break;
         }
 
         try
@@ -545,11 +548,12 @@ public abstract class SocialPlatform
         {
             if (callback != null)
             {
-                callback(id, www.texture);
+                callback(id, www.error == null ? www.texture : null);
             }
         }
-        catch
+        catch (Exception e)
         {
+            Debug.LogError("[social] " + e);
         }
     }
 

@@ -270,7 +270,7 @@ public class WeChatBinding : MBSingleton<WeChatBinding>, PayImplement
         Uri uri = new Uri("https://graph.qq.com/user/get_user_info?access_token=" + token + "&openid=" + openid + "&oauth_consumer_key=YOUR_QQ_APP_ID");
         HTTPRequest request = new HTTPRequest(uri, HTTPMethods.Get, (req, resp) =>
         {
-            if (resp.IsSuccess)
+            if (resp != null && resp.IsSuccess && JObject.Parse(resp.DataAsText)["nickname"] != null)
             {
 
                 var tData = JObject.Parse(resp.DataAsText);
@@ -316,7 +316,7 @@ public class WeChatBinding : MBSingleton<WeChatBinding>, PayImplement
         Uri uri = new Uri("https://api.weixin.qq.com/sns/userinfo?access_token=" + token + "&openid=" + openid);
         HTTPRequest request = new HTTPRequest(uri, HTTPMethods.Get, (req, resp) =>
         {
-            if (resp.IsSuccess)
+            if (resp != null && resp.IsSuccess && JObject.Parse(resp.DataAsText)["nickname"] != null)
             {
 
                 var tData = JObject.Parse(resp.DataAsText);

@@ -63,6 +63,8 @@ public class LoginTests
 		SocialLoginManager.Instance.LogOut();
 		EngineHost.Run(1);
 		Assert.True(Shown<UILogin>());
+		SocialLoginManager.Instance.LogOut();
+		Assert.False(GlobalVars.IsLoading);
 		Game.Tap("QQBtn", 2);
 		Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);
 		Assert.Single(Device.Calls, "Login 1");
@@ -96,6 +98,23 @@ public class LoginTests
 		Assert.Equal(SocialLoginState.UnLogin, SocialLoginManager.Instance.CurrentLoginState);
 		Assert.False(SocialLoginManager.Instance.HasLogined());
 		Assert.Contains("LogOut", Device.Calls);
+	}
+
+	[Fact]
+	public void PauseDuringRegistrationKeepsTimeoutOff() => Sandbox.Run(nameof(PauseDuringRegistrationKeepsTimeoutOff_Body));
+
+	static void PauseDuringRegistrationKeepsTimeoutOff_Body()
+	{
+		Boot("ysdk");
+		EngineHost.Run(45);
+		Game.Tap("QQBtn", 0.05f);
+		SocialLoginManager.Instance.OnPause();
+		EngineHost.Run(0.05f);
+		SocialLoginManager.Instance.OnResume();
+		EngineHost.Run(0.05f);
+		Assert.Equal(SocialLoginState.LoginingToKii, SocialLoginManager.Instance.CurrentLoginState);
+		EngineHost.Run(1);
+		Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);
 	}
 
 	[Fact]
