@@ -184,6 +184,9 @@ public class FlyEffectManager
 			ParticleSystem[] allPars = firstPar.GetComponentsInChildren<ParticleSystem>();
 			foreach (ParticleSystem var in allPars) {
 				var.Stop() ;
+				// A clone of the sample keeps the sample's already scaled size and speed.
+				if( effectSample != null )
+					continue ;
 				var.startSize = var.startSize*BaseApplication.BaseSingleton.Factor3D ;
 				var.startSpeed = var.startSpeed*BaseApplication.BaseSingleton.Factor3D ;
 			}
@@ -859,6 +862,7 @@ public class FlyEffectManager
 		data.sprite.transform.localScale = scale;		
 		data.posTweener.from =from ;
 		data.posTweener.to = to ;
+		data.posTweener.delay = startDelay ;
 		data.posTweener.ResetToBeginning(); 
 		data.posTweener.Play(true);
 		// The duration is set after Play here, while the other overload sets it before starting
@@ -867,10 +871,11 @@ public class FlyEffectManager
 		data.effectCase = flyCase ;
 		data.action = callback ;
 		data.duration = duration ;
+		// The lifetime counts from the end of the start delay.
 		if(flyCase == FlyEffectCase.UIBoardSpriteOnUI || flyCase == FlyEffectCase.UISingleSpriteOnUI)
-			data.startTime = Timer.GetSysTimeSinceStartUp();
+			data.startTime = Timer.GetSysTimeSinceStartUp() + startDelay;
 		else
-			data.startTime = Timer.GetGameTimeSinceStartUp() ;
+			data.startTime = Timer.GetGameTimeSinceStartUp() + startDelay;
 		data.moveCase = FlyMoveCase.Tweener;
 		
 		data.lifeTime = duration ;
@@ -911,9 +916,9 @@ public class FlyEffectManager
 		data.action = callback ;
 		data.duration = duration ;
 		if(flyCase == FlyEffectCase.UISingleSpriteOnUI || flyCase == FlyEffectCase.UIBoardSpriteOnUI)
-			data.startTime = Timer.GetSysTimeSinceStartUp();
+			data.startTime = Timer.GetSysTimeSinceStartUp() + startDelay;
 		else
-			data.startTime = Timer.GetGameTimeSinceStartUp() ;
+			data.startTime = Timer.GetGameTimeSinceStartUp() + startDelay;
 		data.moveCase = FlyMoveCase.SacleAndPosTweener;
 		
 		data.lifeTime = duration ;

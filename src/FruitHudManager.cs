@@ -292,7 +292,7 @@ public class FruitHudManager : HudManager
             // The gift board stays hidden once gift pack slot 3 has been bought.
             m_giftBoard.gameObject.SetActive(ServerFlag.Instance.GetIntFlag(openGiftStr) == 1 && LocalUser.Current.HasBuyGiftBags[3] == 0);
             if (ActivityManager.Singleton.IsDailyActivityRewardAvailable())
-                SetHudButtonState(m_ActivityBoard, 0, true);
+                SetHudButtonState(m_ActivityBoard, 1, true);
         }
 
         else

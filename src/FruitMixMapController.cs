@@ -56,7 +56,9 @@ public class FruitMixMapController : MapController
     public override void OnChangeMapArea(int index)
     {
         // Each area change makes a fresh copy of the area's "ArriveStageEffect", kept hidden until
-        // a stage is revealed.
+        // a stage is revealed; the copy of the area before is destroyed.
+        if (m_stageBrokeEffect != null)
+            UnityEngine.Object.Destroy(m_stageBrokeEffect);
         m_stageBrokeEffect = UnityEngine.Object.Instantiate(UIToolkits.FindComponent<Transform>(m_map3DObj.transform, "ArriveStageEffect").gameObject);
         m_stageBrokeEffect.SetActive(false);
     }

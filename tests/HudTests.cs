@@ -209,6 +209,11 @@ public class HudTests
 		EngineHost.Run(5f);
 		Assert.Equal(3, ends);
 		Assert.Equal(100, (int)LocalUser.Current.Coins);
+		FlyEffectManager.Singleton.AddFlyEffect(FlyEffectCase.UISingleSpriteOnUI, "ItemCoin", Vector2.zero, new Vector2(0, 100), 0.5f, 1f, () => ends++);
+		EngineHost.Run(1.2f);
+		Assert.Equal(3, ends);
+		EngineHost.Run(0.5f);
+		Assert.Equal(4, ends);
 
 		UIWindowManager.Singleton.GetUIWindow<UIUserInfo>().ShowDetailsByUserId("u2");
 		EngineHost.Run(1f);
@@ -228,11 +233,13 @@ public class HudTests
 		MapTests.SignIn(5, 4, 2);
 		Transform from = Hud.GetHudTransform("RewardFrom");
 		int ends = 0;
+		BaseApplication.BaseSingleton.Factor3D = 2f;
 
 		Hud.PlayFlyItems(new List<PurchasedItem> { PurchasedItem.Hammer, PurchasedItem.Shuffle }, new List<Transform> { from, from }, new List<int> { 3, 2 }, () => ends++);
 		EngineHost.Run(6f);
 		Assert.Equal(1, ends);
 		Hud.FlyItem(PurchasedItem.Shuffle, from, 3, () => ends++);
+		Assert.All(EngineHost.AllObjects, o => Assert.True(!o.activeSelf || !o.name.StartsWith("StarDropEffect") || o.GetComponent<ParticleSystem>().startSize == 2f));
 		EngineHost.Run(6f);
 		Assert.Equal(2, ends);
 	}
