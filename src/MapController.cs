@@ -102,16 +102,16 @@ public class MapController
 		// -1 makes sure the first ChangeMapArea call is never skipped as a repeat of the current
 		// area.
 		this.m_curMapIndex = -1;
-		UnityEngine.Object @object = Resources.Load("StartObjects/Map3D") as GameObject;
-		GameObject gameObject = UnityEngine.Object.Instantiate(@object) as GameObject;
+		GameObject prefab = Resources.Load("StartObjects/Map3D") as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(prefab);
 		gameObject.name = "Map3D";
 		GlobalVars.cameraMap = GameObject.Find("Map3D/StageObjs/CameraTarget/Camera3D");
 		CameraEffectManager.Singleton.m_map3DCamera = GlobalVars.cameraMap.GetComponent<Camera>();
-		GameObject gameObject2 = GameObject.Find("NGUIRootUI/CenterAnchor");
-		@object = (Resources.Load("StartObjects/MapMask") as GameObject);
-		gameObject = (UnityEngine.Object.Instantiate(@object) as GameObject);
+		GameObject centerAnchor = GameObject.Find("NGUIRootUI/CenterAnchor");
+		prefab = Resources.Load("StartObjects/MapMask") as GameObject;
+		gameObject = UnityEngine.Object.Instantiate(prefab);
 		gameObject.name = "MapMask";
-		gameObject.transform.parent = gameObject2.transform;
+		gameObject.transform.parent = centerAnchor.transform;
 		gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.m_camera3D = GlobalVars.cameraMap.GetComponent<Camera>();
@@ -122,25 +122,25 @@ public class MapController
 		this.m_headPlayer = this.m_headTrans.FindChild<MeshAtlas>("CloudHeadPlayer");
 		this.m_socialHeadsTrans = UIToolkits.FindComponent<Transform>(this.m_map3DObj.transform, "SocialHeads");
 		this.m_socialHeadItem = UIToolkits.FindComponent<Transform>(this.m_map3DObj.transform, "StageObjSocial");
-		this.cameraTarget = GameObject.Find("CameraTarget").gameObject.transform;
+		this.cameraTarget = GameObject.Find("CameraTarget").transform;
 		this.m_camMoveTween = this.cameraTarget.GetComponent<TweenPosition>();
 		this.m_levelRewardsObjInstance = UIToolkits.FindComponent<Transform>(this.m_map3DObj.transform, "StageReward").gameObject;
-		Transform transform = GameObject.Find("NGUIRootUI").transform;
-		this.m_mapNearTweener = UIToolkits.FindComponent<TweenAlpha>(transform, "MapNear");
+		Transform rootUI = GameObject.Find("NGUIRootUI").transform;
+		this.m_mapNearTweener = UIToolkits.FindComponent<TweenAlpha>(rootUI, "MapNear");
 		// Both overlays start fully transparent until OpenFog plays them forward.
 		this.m_mapNearTweener.Sample(0f, false);
-		this.m_mapFogTweener = UIToolkits.FindComponent<TweenAlpha>(transform, "MapFog");
+		this.m_mapFogTweener = UIToolkits.FindComponent<TweenAlpha>(rootUI, "MapFog");
 		this.m_mapFogTweener.Sample(0f, false);
-		GameObject gameObject3 = GameObject.Find("FlyBird");
-		if (gameObject3 != null)
+		GameObject bird = GameObject.Find("FlyBird");
+		if (bird != null)
 		{
-			this.m_bird = gameObject3.transform;
+			this.m_bird = bird.transform;
 			this.m_bird.gameObject.SetActive(false);
 			this.m_birdAnim = this.m_bird.GetComponent<Animation>();
 		}
 		this.m_newStageNumber = -1;
 		// The first area shown is the one that holds the player's highest available stage.
-		int num = this.GetMapAreaIndex(LocalUser.Current.StageAvailableCount);
+		int mapAreaIndex = this.GetMapAreaIndex(LocalUser.Current.StageAvailableCount);
 		// Overshoot curve for stage buttons popping in: it rises to 1.12 at 45% of the time, dips
 		// to 0.924, then settles at 1.
 		Keyframe[] keys = new Keyframe[]
@@ -155,7 +155,7 @@ public class MapController
 		UIToolkits.FindComponent<Component>(this.m_headTrans, "MySocialHead").gameObject.SetActive(false);
 		UIToolkits.FindComponent<Component>(this.m_headTrans, "SocialHead3d").gameObject.SetActive(false);
 		this.OnInit();
-		this.ChangeMapArea(num, false);
+		this.ChangeMapArea(mapAreaIndex, false);
 	}
 
 	public virtual void OnInit()
@@ -169,50 +169,50 @@ public class MapController
 	/// </summary>
 	private void LoadLevelReward()
 	{
-		string text = ResourceManager.Singleton.LoadTextFile("LevelRewards");
-		if (text != string.Empty)
+		string content = ResourceManager.Singleton.LoadTextFile("LevelRewards");
+		if (content != string.Empty)
 		{
-			using (StringReader stringReader = new StringReader(text))
+			using (StringReader stringReader = new StringReader(content))
 			{
-				string text2 = stringReader.ReadLine();
+				string line = stringReader.ReadLine();
 				for (;;)
 				{
-					if (text2 == null)
+					if (line == null)
 					{
 						break;
 					}
-					if (text2.StartsWith("//"))
+					if (line.StartsWith("//"))
 					{
-						text2 = stringReader.ReadLine();
+						line = stringReader.ReadLine();
 					}
-					else if (string.IsNullOrEmpty(text2))
+					else if (string.IsNullOrEmpty(line))
 					{
-						text2 = stringReader.ReadLine();
+						line = stringReader.ReadLine();
 					}
 					else
 					{
 						// Lines made only of separators produce no fields and are skipped by the
 						// length check below.
-						string[] array = text2.Split(new string[]
+						string[] fields = line.Split(new string[]
 						{
 							"\t",
 							" "
 						}, StringSplitOptions.RemoveEmptyEntries);
-						if (array.Length > 0)
+						if (fields.Length > 0)
 						{
 							LevelRewards levelRewards = new LevelRewards();
-							int key = Convert.ToInt32(array[0]);
-							levelRewards.spriteName = array[1];
-							levelRewards.describe = array[2];
-							if (array.Length > 3)
+							int key = Convert.ToInt32(fields[0]);
+							levelRewards.spriteName = fields[1];
+							levelRewards.describe = fields[2];
+							if (fields.Length > 3)
 							{
-								levelRewards.rewards = CapsConfig.TranslateStrToRewards(array[3]);
+								levelRewards.rewards = CapsConfig.TranslateStrToRewards(fields[3]);
 							}
 							// Dictionary.Add throws on a duplicate key, so each key must appear
 							// only once in the file.
 							this.m_levelRewardsMap.Add(key, levelRewards);
 						}
-						text2 = stringReader.ReadLine();
+						line = stringReader.ReadLine();
 					}
 				}
 			}
@@ -251,9 +251,8 @@ public class MapController
 		this.m_helpParticle.SetActive(false);
 		// The old area object is kept until the new one is built and only destroyed further down,
 		// so lookups before that point still see the previous area.
-		GameObject curMapAreaObj = this.m_curMapAreaObj;
-		UnityEngine.Object @object = Resources.Load("MapArea" + (index + 1));
-		this.m_curMapAreaObj = (UnityEngine.Object.Instantiate(@object) as GameObject);
+		GameObject oldMapAreaObj = this.m_curMapAreaObj;
+		this.m_curMapAreaObj = UnityEngine.Object.Instantiate(Resources.Load("MapArea" + (index + 1))) as GameObject;
 		this.m_helpParticle.transform.parent = this.m_curMapAreaObj.transform;
 		this.m_curMapAreaObj.transform.parent = this.m_map3DObj.transform;
 		this.m_curMapAreaObj.transform.localPosition = Vector3.zero;
@@ -342,7 +341,7 @@ public class MapController
 		}
 		// The per-area lookups below are cleared after the old area is destroyed, because their
 		// objects were parented under it.
-		UnityEngine.Object.DestroyImmediate(curMapAreaObj);
+		UnityEngine.Object.DestroyImmediate(oldMapAreaObj);
 		this.m_SocialHeadsMap.Clear();
 		this.m_levelRewardsObjMap.Clear();
 		this.m_portalToNextArea = UIToolkits.FindComponent<Transform>(this.m_map3DObj.transform, "PortalToNextArea");
@@ -375,48 +374,46 @@ public class MapController
 		int[] blockLevelArray = CapsConfig.BlockLevelArray;
 		for (int i = 0; i < blockLevelArray.Length; i++)
 		{
-			int num = blockLevelArray[i];
-			if (num <= CapsConfig.TotalStageCount)
+			int blockStage = blockLevelArray[i];
+			if (blockStage <= CapsConfig.TotalStageCount)
 			{
-				Transform transform = null;
-				int mapAreaIndex = this.GetMapAreaIndex(num);
+				int mapAreaIndex = this.GetMapAreaIndex(blockStage);
 				if (mapAreaIndex == this.m_curMapIndex)
 				{
-					transform = UIToolkits.FindComponent<Transform>(this.m_curMapAreaObj.transform, "Blocker" + num);
-					if (num > LocalUser.Current.StageAvailableCount)
+					Transform blockerTrans = UIToolkits.FindComponent<Transform>(this.m_curMapAreaObj.transform, "Blocker" + blockStage);
+					if (blockStage > LocalUser.Current.StageAvailableCount)
 					{
-						transform.gameObject.SetActive(true);
-						transform.GetComponent<BoxCollider>().enabled = false;
-						this.RefreshCurrentBlocker(transform, num, MapController.BlockerState.UnReached);
+						blockerTrans.gameObject.SetActive(true);
+						blockerTrans.GetComponent<BoxCollider>().enabled = false;
+						this.RefreshCurrentBlocker(blockerTrans, blockStage, MapController.BlockerState.UnReached);
 						LevelRewards levelRewards = null;
 						// Blocker rewards are looked up with the + 1000 offset so they stay apart
 						// from the reward of the stage with the same number.
-						this.m_levelRewardsMap.TryGetValue(num + 1000, out levelRewards);
-						GameObject gameObject = null;
-						this.m_levelRewardsObjMap.TryGetValue(num + 1000, out gameObject);
+						this.m_levelRewardsMap.TryGetValue(blockStage + 1000, out levelRewards);
+						GameObject rewardObj = null;
+						this.m_levelRewardsObjMap.TryGetValue(blockStage + 1000, out rewardObj);
 						// Creates the reward marker only once per blocker; later refreshes find it
 						// already in the map.
-						if (levelRewards != null && gameObject == null && num > LocalUser.Current.StageAvailableCount)
+						if (levelRewards != null && rewardObj == null && blockStage > LocalUser.Current.StageAvailableCount)
 						{
-							gameObject = UIToolkits.Instantiate(this.m_levelRewardsObjInstance);
-							gameObject.gameObject.SetActive(true);
-							gameObject.transform.parent = this.m_curMapAreaObj.transform;
-							gameObject.transform.position = transform.transform.position;
-							gameObject.name = "Reward" + (num + 1000);
-							this.m_levelRewardsObjMap.Add(num + 1000, gameObject);
-							MeshAtlas meshAtlas = UIToolkits.FindComponent<MeshAtlas>(gameObject.transform, "StageRewardBoard");
-							meshAtlas.spriteName = levelRewards.spriteName;
+							rewardObj = UIToolkits.Instantiate(this.m_levelRewardsObjInstance);
+							rewardObj.SetActive(true);
+							rewardObj.transform.parent = this.m_curMapAreaObj.transform;
+							rewardObj.transform.position = blockerTrans.position;
+							rewardObj.name = "Reward" + (blockStage + 1000);
+							this.m_levelRewardsObjMap.Add(blockStage + 1000, rewardObj);
+							UIToolkits.FindComponent<MeshAtlas>(rewardObj.transform, "StageRewardBoard").spriteName = levelRewards.spriteName;
 						}
 					}
-					else if (num == LocalUser.Current.StageAvailableCount)
+					else if (blockStage == LocalUser.Current.StageAvailableCount)
 					{
-						transform.gameObject.SetActive(true);
-						transform.GetComponent<BoxCollider>().enabled = true;
-						this.RefreshCurrentBlocker(transform, num, MapController.BlockerState.Available);
+						blockerTrans.gameObject.SetActive(true);
+						blockerTrans.GetComponent<BoxCollider>().enabled = true;
+						this.RefreshCurrentBlocker(blockerTrans, blockStage, MapController.BlockerState.Available);
 					}
 					else
 					{
-						this.RefreshCurrentBlocker(transform, num, MapController.BlockerState.Passed);
+						this.RefreshCurrentBlocker(blockerTrans, blockStage, MapController.BlockerState.Passed);
 					}
 				}
 			}
@@ -435,15 +432,15 @@ public class MapController
 			this.m_moveToType = MapController.MoveFlow.FlyBird;
 			this.m_camMoveTween.PlayForward();
 			this.m_bird.gameObject.SetActive(true);
-			TweenPosition component = this.m_bird.transform.GetComponent<TweenPosition>();
-			component.enabled = true;
-			component.PlayForward();
+			TweenPosition birdTween = this.m_bird.GetComponent<TweenPosition>();
+			birdTween.enabled = true;
+			birdTween.PlayForward();
 			this.m_birdAnim.Rewind();
 			this.m_birdAnim.Play();
 			this.m_camMoveTween.onFinished.Clear();
 			EventDelegate.Set(this.m_camMoveTween.onFinished, delegate
 			{
-				Timer.AddDelayFunc(0.7f, new Action(this.BirdFlyFinished));
+				Timer.AddDelayFunc(0.7f, this.BirdFlyFinished);
 			});
 			// The stage number here uses area index times area size, which is only exact for area
 			// 0, the only area this branch runs for.
@@ -456,11 +453,11 @@ public class MapController
 				else if (i > 0)
 				{
 					this.m_mapStages[i].gameObject.SetActive(true);
-					TweenScale component2 = this.m_mapStages[i].gameObject.GetComponent<TweenScale>();
-					if (component2 != null)
+					TweenScale stageTween = this.m_mapStages[i].gameObject.GetComponent<TweenScale>();
+					if (stageTween != null)
 					{
-						component2.enabled = true;
-						component2.PlayForward();
+						stageTween.enabled = true;
+						stageTween.PlayForward();
 					}
 				}
 			}
@@ -491,7 +488,7 @@ public class MapController
 		if (this.m_curMapIndex == 0 && GlobalVars.NeedPlayArearTip == 1 && CapsConfig.Instance.OpenMapStory == 1)
 		{
 			float delay = 0f;
-			float num = 0.2f;
+			float duration = 0.2f;
 			for (int i = 0; i < this.m_curMapSize; i++)
 			{
 				if (this.GetStageNumFromIndex(i) > CapsConfig.TotalStageCount)
@@ -506,7 +503,7 @@ public class MapController
 				{
 					// The stagger grows with the index. Example: with the 0.08 default, index 5
 					// starts 0.4 s late.
-					delay = this.GetStageShowDelay() * (float)i;
+					delay = this.GetStageShowDelay() * i;
 					this.m_mapStages[i].gameObject.SetActive(false);
 					this.m_mapStages[i].localScale = new Vector3(0f, 0f, 0f);
 					TweenScale tweenScale = this.m_mapStages[i].gameObject.GetComponent<TweenScale>();
@@ -516,7 +513,7 @@ public class MapController
 					}
 					tweenScale.enabled = false;
 					tweenScale.delay = delay;
-					tweenScale.duration = num;
+					tweenScale.duration = duration;
 					tweenScale.animationCurve = this.m_stageAnim;
 					tweenScale.from = new Vector3(0f, 0f, 0f);
 					tweenScale.to = new Vector3(2.5f, 2.5f, 1f);
@@ -590,11 +587,11 @@ public class MapController
 
 	public void RefreshStage(int stageNum)
 	{
-		int num = LocalUser.Current.StageAvailableCount;
+		int openStage = LocalUser.Current.StageAvailableCount;
 		// While the area tip is pending, only stage 1 counts as open.
 		if (GlobalVars.NeedPlayArearTip == 1)
 		{
-			num = 1;
+			openStage = 1;
 		}
 		int indexFromStageNum = this.GetIndexFromStageNum(stageNum);
 		// Throws when the stage does not belong to the slots of the current area.
@@ -602,51 +599,50 @@ public class MapController
 		{
 			throw new Exception("MapController.RefreshStage, stage=" + stageNum + ",index=" + indexFromStageNum);
 		}
-		Transform transform = this.m_mapStages[indexFromStageNum];
-		MeshAtlas meshAtlas = UIToolkits.FindComponent<MeshAtlas>(transform, "Point");
-		MeshAtlas meshAtlas2 = UIToolkits.FindComponent<MeshAtlas>(transform, "Star");
-		Collider component = transform.GetComponent<Collider>();
-		StageNumber3D stageNumber3D = UIToolkits.FindComponent<StageNumber3D>(transform, "Number");
+		Transform stageTrans = this.m_mapStages[indexFromStageNum];
+		MeshAtlas point = UIToolkits.FindComponent<MeshAtlas>(stageTrans, "Point");
+		MeshAtlas star = UIToolkits.FindComponent<MeshAtlas>(stageTrans, "Star");
+		Collider stageCollider = stageTrans.GetComponent<Collider>();
+		StageNumber3D stageNumber3D = UIToolkits.FindComponent<StageNumber3D>(stageTrans, "Number");
 		LevelRewards levelRewards = null;
 		this.m_levelRewardsMap.TryGetValue(stageNum, out levelRewards);
-		GameObject gameObject = null;
-		this.m_levelRewardsObjMap.TryGetValue(stageNum, out gameObject);
-		if (levelRewards != null && gameObject == null && stageNum > LocalUser.Current.StageAvailableCount)
+		GameObject rewardObj = null;
+		this.m_levelRewardsObjMap.TryGetValue(stageNum, out rewardObj);
+		if (levelRewards != null && rewardObj == null && stageNum > LocalUser.Current.StageAvailableCount)
 		{
-			gameObject = UIToolkits.Instantiate(this.m_levelRewardsObjInstance);
-			gameObject.gameObject.SetActive(true);
-			gameObject.transform.parent = this.m_curMapAreaObj.transform;
-			gameObject.transform.position = transform.transform.position;
-			gameObject.name = "Reward" + stageNum;
+			rewardObj = UIToolkits.Instantiate(this.m_levelRewardsObjInstance);
+			rewardObj.SetActive(true);
+			rewardObj.transform.parent = this.m_curMapAreaObj.transform;
+			rewardObj.transform.position = stageTrans.position;
+			rewardObj.name = "Reward" + stageNum;
 			if (!this.m_levelRewardsObjMap.ContainsKey(stageNum))
 			{
-				this.m_levelRewardsObjMap.Add(stageNum, gameObject);
+				this.m_levelRewardsObjMap.Add(stageNum, rewardObj);
 			}
-			MeshAtlas meshAtlas3 = UIToolkits.FindComponent<MeshAtlas>(gameObject.transform, "StageRewardBoard");
-			meshAtlas3.spriteName = levelRewards.spriteName;
+			UIToolkits.FindComponent<MeshAtlas>(rewardObj.transform, "StageRewardBoard").spriteName = levelRewards.spriteName;
 		}
-		meshAtlas.gameObject.SetActive(true);
+		point.gameObject.SetActive(true);
 		// Developer mode shows every stage as open.
-		if (!GlobalVars.DeveloperMode && stageNum > num)
+		if (!GlobalVars.DeveloperMode && stageNum > openStage)
 		{
-			if (meshAtlas2 != null)
+			if (star != null)
 			{
-				meshAtlas2.gameObject.SetActive(false);
+				star.gameObject.SetActive(false);
 			}
 			stageNumber3D.gameObject.SetActive(false);
-			meshAtlas.spriteName = "MapPoint_NotOpen";
-			component.enabled = false;
+			point.spriteName = "MapPoint_NotOpen";
+			stageCollider.enabled = false;
 		}
 		else
 		{
-			if (gameObject != null)
+			if (rewardObj != null)
 			{
-				gameObject.gameObject.SetActive(false);
+				rewardObj.SetActive(false);
 			}
 			stageNumber3D.gameObject.SetActive(true);
 			stageNumber3D.SetStageNumber(stageNum);
-			this.RefreshStageSprites(stageNum, transform);
-			component.enabled = true;
+			this.RefreshStageSprites(stageNum, stageTrans);
+			stageCollider.enabled = true;
 		}
 		this.RefreshFriendHeads(stageNum);
 	}
@@ -745,24 +741,21 @@ public class MapController
 				// characters is the numeric key, including the + 1000 offset for blockers.
 				if (raycastHit.collider.gameObject.transform.parent.name.Length >= 6)
 				{
-					string text = raycastHit.collider.gameObject.transform.parent.name.Substring(6);
-					this.OnClickReward(Convert.ToInt32(text));
+					this.OnClickReward(Convert.ToInt32(raycastHit.collider.gameObject.transform.parent.name.Substring(6)));
 				}
 			}
 			else if (name.Length >= 5 && name.Substring(0, 5).Equals("Stage"))
 			{
 				// Stage buttons are named "Stage" + (local index + 1); subtracting 1 gives the
 				// index, which is then mapped to the global stage number for the current area.
-				string text2 = raycastHit.collider.gameObject.name.Substring(5);
-				this.OnStageClicked(this.GetStageNumFromIndex(Convert.ToInt32(text2) - 1));
+				this.OnStageClicked(this.GetStageNumFromIndex(Convert.ToInt32(name.Substring(5)) - 1));
 				return;
 			}
 			// There is no return after the riddle check, so a riddle hit can still fall through to
 			// the name checks below and to TapOnMap.
 			if (GameEnviroment.Instance.EnableRiddleStage && name.Length >= 6 && name.Substring(0, 6).Equals("Riddle"))
 			{
-				string text3 = name.Substring(6);
-				int riddleNumber = Convert.ToInt32(text3);
+				int riddleNumber = Convert.ToInt32(name.Substring(6));
 				this.OnRiddleClicked(riddleNumber);
 			}
 			if (raycastHit.collider.gameObject.name.Length > 7 && raycastHit.collider.gameObject.name.Substring(0, 7).Equals("Blocker"))
@@ -801,12 +794,7 @@ public class MapController
 				{
 					return;
 				}
-				InGameNoticeManager.Instance.AddNotice(string.Format(Localization.Get("NoticeFriendInMap"), new object[]
-				{
-					transData.DisplayName,
-					transData.AvailabeStage,
-					(transData.TotalStars <= 0) ? transData.Stars.Sum() : transData.TotalStars
-				}), 3f);
+				InGameNoticeManager.Instance.AddNotice(string.Format(Localization.Get("NoticeFriendInMap"), transData.DisplayName, transData.AvailabeStage, (transData.TotalStars <= 0) ? transData.Stars.Sum() : transData.TotalStars), 3f);
 			}
 			this.TapOnMap(raycastHit.collider.gameObject.name, raycastHit.collider.gameObject);
 		}
@@ -824,7 +812,7 @@ public class MapController
 			{
 				return LocalUser.Current.StageAvailableCount == 2;
 			}
-			if (Array.IndexOf<int>(CapsConfig.MapAreaEndStageArray, LocalUser.Current.StageAvailableCount - 1) > -1)
+			if (Array.IndexOf(CapsConfig.MapAreaEndStageArray, LocalUser.Current.StageAvailableCount - 1) > -1)
 			{
 				return true;
 			}
@@ -868,10 +856,10 @@ public class MapController
 			// to find and destroy it once the head arrives.
 			moveToStageNum += 1000;
 		}
-		GameObject gameObject;
-		if (this.m_levelRewardsObjMap.TryGetValue(moveToStageNum, out gameObject))
+		GameObject rewardObj;
+		if (this.m_levelRewardsObjMap.TryGetValue(moveToStageNum, out rewardObj))
 		{
-			UnityEngine.Object.DestroyImmediate(gameObject);
+			UnityEngine.Object.DestroyImmediate(rewardObj);
 			this.m_levelRewardsObjMap.Remove(moveToStageNum);
 		}
 		if (this.moveTo != null)
@@ -1025,18 +1013,18 @@ public class MapController
 		if (this.m_newStageMoveStartTime > 0f)
 		{
 			this.SetStageHelp(false);
-			float num = Timer.GetSysTimeSinceStartUp() - this.m_newStageMoveStartTime;
+			float elapsed = Timer.GetSysTimeSinceStartUp() - this.m_newStageMoveStartTime;
 			GlobalVars.LockBackButton = true;
 			if (HudManager.Instance != null)
 			{
 				HudManager.Instance.HideCollider();
 			}
 			// The stage display effect plays once, after 70% of the head move time.
-			if (!this.m_hasplayStageEffect && num > MapController.HeadMoveTime * 0.7f && (this.m_moveToType == MapController.MoveFlow.MoveToStage || this.m_moveToType == MapController.MoveFlow.StartMapFtue))
+			if (!this.m_hasplayStageEffect && elapsed > MapController.HeadMoveTime * 0.7f && (this.m_moveToType == MapController.MoveFlow.MoveToStage || this.m_moveToType == MapController.MoveFlow.StartMapFtue))
 			{
 				this.PlayStageDisplayEffect(this.m_newStageNumber);
 			}
-			if (num > MapController.HeadMoveTime)
+			if (elapsed > MapController.HeadMoveTime)
 			{
 				this.OnMoveHeadEnd(this.m_newStageNumber);
 			}
@@ -1048,12 +1036,12 @@ public class MapController
 				}
 				// Both ends are shifted by the head offsets so the head sits on the same spot it
 				// lands on in OnMoveHeadEnd.
-				Vector3 b = new Vector3(this.moveTo.position.x + this.HeadXOffset, this.moveTo.position.y + this.HeadYOffset, this.moveTo.position.z + this.HeadZOffset);
-				Vector3 a = this.moveFrom.position;
-				a.x += this.HeadXOffset;
-				a.y += this.HeadYOffset;
-				a.z += this.HeadZOffset;
-				this.m_headTrans.position = Vector3.Lerp(a, b, num / MapController.HeadMoveTime);
+				Vector3 to = new Vector3(this.moveTo.position.x + this.HeadXOffset, this.moveTo.position.y + this.HeadYOffset, this.moveTo.position.z + this.HeadZOffset);
+				Vector3 from = this.moveFrom.position;
+				from.x += this.HeadXOffset;
+				from.y += this.HeadYOffset;
+				from.z += this.HeadZOffset;
+				this.m_headTrans.position = Vector3.Lerp(from, to, elapsed / MapController.HeadMoveTime);
 			}
 		}
 		else
@@ -1092,23 +1080,23 @@ public class MapController
 		List<FtueItem> arrivedFtue = FtueManager.Instance.CurrentFtue.GetArrivedFtue();
 		if (arrivedFtue != null && arrivedFtue.Count > 0)
 		{
-			UIFTUENew uiwindow = UIWindowManager.Singleton.GetUIWindow<UIFTUENew>();
-			if (uiwindow == null)
+			UIFTUENew ftueWindow = UIWindowManager.Singleton.GetUIWindow<UIFTUENew>();
+			if (ftueWindow == null)
 			{
-				uiwindow = UIWindowManager.Singleton.GetUIWindow<UIFTUENew>();
+				ftueWindow = UIWindowManager.Singleton.GetUIWindow<UIFTUENew>();
 			}
 			FtueManager.Instance.ChangeUIParent(true);
-			uiwindow.LoadFtueData(arrivedFtue);
+			ftueWindow.LoadFtueData(arrivedFtue);
 			if (arrivedFtue[arrivedFtue.Count - 1].camMoveBackOpenStage)
 			{
-				uiwindow.ShowFTUE(delegate
+				ftueWindow.ShowFTUE(delegate
 				{
 					this.ClickStage(LocalUser.Current.StageAvailableCount);
 				});
 			}
 			else
 			{
-				uiwindow.ShowFTUE(null);
+				ftueWindow.ShowFTUE(null);
 			}
 			HudManager.Instance.ShowMapItems();
 		}
@@ -1314,12 +1302,11 @@ public class MapController
 
 	public void AddStagePartile(int stageNumber)
 	{
-		UnityEngine.Object @object = Resources.Load("Effects/LevelOpenedEffect");
-		GameObject gameObject = UnityEngine.Object.Instantiate(@object) as GameObject;
-		gameObject.transform.parent = this.m_mapStages[this.GetIndexFromStageNum(stageNumber)];
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = new Vector3(580f * BaseApplication.BaseSingleton.Factor3D, 580f * BaseApplication.BaseSingleton.Factor3D, 200f);
-		gameObject.GetComponent<ParticleSystem>().Play(true);
+		GameObject effect = UnityEngine.Object.Instantiate(Resources.Load("Effects/LevelOpenedEffect")) as GameObject;
+		effect.transform.parent = this.m_mapStages[this.GetIndexFromStageNum(stageNumber)];
+		effect.transform.localPosition = Vector3.zero;
+		effect.transform.localScale = new Vector3(580f * BaseApplication.BaseSingleton.Factor3D, 580f * BaseApplication.BaseSingleton.Factor3D, 200f);
+		effect.GetComponent<ParticleSystem>().Play(true);
 	}
 
 	public void OnRiddleClicked(int riddleNumber)
@@ -1399,15 +1386,15 @@ public class MapController
 		}
 		// Blocker objects are named "Blocker" + stage number; the text after the seventh character
 		// is that stage number.
-		int num = Convert.ToInt32(this.m_currentBlockerTrans.name.Substring(7));
-		GlobalVars.CurBlockerIndex = Array.IndexOf<int>(CapsConfig.BlockLevelArray, num);
+		int blockStage = Convert.ToInt32(this.m_currentBlockerTrans.name.Substring(7));
+		GlobalVars.CurBlockerIndex = Array.IndexOf(CapsConfig.BlockLevelArray, blockStage);
 		GlobalVars.CurStageNum = CapsConfig.BlockLevelArray[GlobalVars.CurBlockerIndex];
 		AudioController.Play("Button");
 		this.CameraMoveTo(this.m_currentBlockerTrans.localPosition, true);
 		// Stars are counted only over stages up to the available stage and compared with this
 		// blocker's star requirement.
-		int num2 = LocalUser.Current.StageStars.Take(LocalUser.Current.StageAvailableCount).Sum();
-		if (num2 < CapsConfig.BlockStarsArray[GlobalVars.CurBlockerIndex])
+		int stars = LocalUser.Current.StageStars.Take(LocalUser.Current.StageAvailableCount).Sum();
+		if (stars < CapsConfig.BlockStarsArray[GlobalVars.CurBlockerIndex])
 		{
 			GlobalVars.SetPopWindowInMap(UIWindowManager.Singleton.GetUIWindow<UIBlocker>());
 		}
@@ -1421,9 +1408,9 @@ public class MapController
 	{
 		UIToolkits.FindComponent<Component>(this.m_headTrans, "MySocialHead").gameObject.SetActive(true);
 		UIToolkits.FindComponent<Component>(this.m_headTrans, "Headloading").gameObject.SetActive(false);
-		GameObject gameObject = UIToolkits.FindComponent<Component>(this.m_headTrans, "SocialHead3d").gameObject;
-		gameObject.SetActive(true);
-		gameObject.GetComponent<Renderer>().material.mainTexture = texture;
+		GameObject socialHead3d = UIToolkits.FindComponent<Component>(this.m_headTrans, "SocialHead3d").gameObject;
+		socialHead3d.SetActive(true);
+		socialHead3d.GetComponent<Renderer>().material.mainTexture = texture;
 	}
 
 	public void OnDragStart(Gesture gesture)
@@ -1433,7 +1420,7 @@ public class MapController
 			return;
 		}
 		this.startZ = this.m_targetZ;
-		this.fingerStartY = (float)gesture.position.y;
+		this.fingerStartY = gesture.position.y;
 	}
 
 	public void OnDrag(Gesture gesture)
@@ -1448,19 +1435,19 @@ public class MapController
 		}
 		// The finger movement in screen pixels is scaled to the design height, then damped by 0.4.
 		// Example: design height 1280 on a 640 px screen with a 100 px drag gives 80 units.
-		float num = (float)gesture.position.y - this.fingerStartY;
-		num = num * BaseApplication.BaseSingleton.Height / Screen.height;
-		num *= 0.4f;
-		float num2 = this.startZ - num;
-		if (num2 > this.m_endPos)
+		float offset = gesture.position.y - this.fingerStartY;
+		offset = offset * BaseApplication.BaseSingleton.Height / Screen.height;
+		offset *= 0.4f;
+		float targetZ = this.startZ - offset;
+		if (targetZ > this.m_endPos)
 		{
-			num2 = this.m_endPos;
+			targetZ = this.m_endPos;
 		}
-		if (num2 < this.m_startPos)
+		if (targetZ < this.m_startPos)
 		{
-			num2 = this.m_startPos;
+			targetZ = this.m_startPos;
 		}
-		this.m_targetZ = num2;
+		this.m_targetZ = targetZ;
 	}
 
 	/// <summary>
@@ -1469,16 +1456,16 @@ public class MapController
 	/// </summary>
 	public void CameraMoveTo(Vector3 pos, bool bLerp)
 	{
-		float num = pos.z;
-		if (num > this.m_endPos)
+		float z = pos.z;
+		if (z > this.m_endPos)
 		{
-			num = this.m_endPos;
+			z = this.m_endPos;
 		}
-		if (num < this.m_startPos)
+		if (z < this.m_startPos)
 		{
-			num = this.m_startPos;
+			z = this.m_startPos;
 		}
-		this.m_targetZ = num;
+		this.m_targetZ = z;
 		if (!bLerp)
 		{
 			this.cameraTarget.LocalPositionZ(this.m_targetZ);
@@ -1496,16 +1483,16 @@ public class MapController
 		{
 			return false;
 		}
-		bool flag = false;
-		for (int i = 0; i < CapsConfig.BlockLevelArray.Count<int>(); i++)
+		bool isBlockerStage = false;
+		for (int i = 0; i < CapsConfig.BlockLevelArray.Length; i++)
 		{
 			if (LocalUser.Current.FinishedStageCount == CapsConfig.BlockLevelArray[i])
 			{
-				flag = true;
+				isBlockerStage = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!isBlockerStage)
 		{
 			return false;
 		}
@@ -1514,7 +1501,7 @@ public class MapController
 
 	public static bool IsBlockerLevel(int buttonStageNum)
 	{
-		return Array.IndexOf<int>(CapsConfig.BlockLevelArray, buttonStageNum) > -1;
+		return Array.IndexOf(CapsConfig.BlockLevelArray, buttonStageNum) > -1;
 	}
 
 	public void RefreshFriendHeads(int stage)
@@ -1536,10 +1523,10 @@ public class MapController
 			}
 			return;
 		}
-		List<CloudFriendData> list = (from p in CloudLoginManager.Instance.CurrentUser.Friends
+		List<CloudFriendData> friends = (from p in CloudLoginManager.Instance.CurrentUser.Friends
 		where p.AvailabeStage == stage
-		select p).ToList<CloudFriendData>();
-		if (list.Count == 0)
+		select p).ToList();
+		if (friends.Count == 0)
 		{
 			if (this.m_SocialHeadsMap.ContainsKey(stage))
 			{
@@ -1547,39 +1534,38 @@ public class MapController
 			}
 			return;
 		}
-		Transform transform = null;
-		Vector3 zero = Vector3.zero;
-		zero = this.m_mapStages[this.GetIndexFromStageNum(stage)].position;
+		Transform headsTrans = null;
+		Vector3 stagePos = this.m_mapStages[this.GetIndexFromStageNum(stage)].position;
 		if (this.m_SocialHeadsMap.ContainsKey(stage))
 		{
-			transform = this.m_SocialHeadsMap[stage];
+			headsTrans = this.m_SocialHeadsMap[stage];
 		}
 		else
 		{
-			transform = UIToolkits.Instantiate(this.m_socialHeadItem.gameObject).transform;
-			transform.gameObject.SetActive(true);
-			transform.parent = this.m_curMapAreaObj.transform;
-			this.m_SocialHeadsMap.Add(stage, transform);
+			headsTrans = UIToolkits.Instantiate(this.m_socialHeadItem.gameObject).transform;
+			headsTrans.gameObject.SetActive(true);
+			headsTrans.parent = this.m_curMapAreaObj.transform;
+			this.m_SocialHeadsMap.Add(stage, headsTrans);
 		}
-		transform.gameObject.SetActive(true);
-		transform.position = zero;
-		transform.localPosition = new Vector3(transform.localPosition.x + this.HeadXOffset, transform.localPosition.y + this.HeadYOffset, transform.localPosition.z + this.HeadZOffset);
+		headsTrans.gameObject.SetActive(true);
+		headsTrans.position = stagePos;
+		headsTrans.localPosition = new Vector3(headsTrans.localPosition.x + this.HeadXOffset, headsTrans.localPosition.y + this.HeadYOffset, headsTrans.localPosition.z + this.HeadZOffset);
 		// At most 9 friend heads are shown per stage; the rest are ignored.
-		int num = (list.Count <= 9) ? list.Count : 9;
+		int headCount = (friends.Count <= 9) ? friends.Count : 9;
 		for (int i = 0; i < 9; i++)
 		{
-			Transform transform2 = UIToolkits.FindComponent<Transform>(transform, "SocialHead" + i);
-			if (i < num)
+			Transform headTrans = UIToolkits.FindComponent<Transform>(headsTrans, "SocialHead" + i);
+			if (i < headCount)
 			{
 				// Each head is pushed 0.3 further along x per index. The push adds to the current
 				// position, so it builds up on every refresh.
-				transform2.LocalPositionX(transform2.localPosition.x + (float)i * 0.3f);
-				CloudFriendData headData = list[i];
-				TransformDataManager.Instance.SetTransData(transform2, headData);
-				transform2.gameObject.SetActive(true);
-				Transform renderFile = UIToolkits.FindComponent<Transform>(transform2, "SocialHead3d");
-				Transform loading = UIToolkits.FindComponent<Transform>(transform2, "HeadLoading");
-				MeshAtlas meshAtlas = UIToolkits.FindComponent<MeshAtlas>(transform2, "CloudHead");
+				headTrans.LocalPositionX(headTrans.localPosition.x + i * 0.3f);
+				CloudFriendData headData = friends[i];
+				TransformDataManager.Instance.SetTransData(headTrans, headData);
+				headTrans.gameObject.SetActive(true);
+				Transform renderFile = UIToolkits.FindComponent<Transform>(headTrans, "SocialHead3d");
+				Transform loading = UIToolkits.FindComponent<Transform>(headTrans, "HeadLoading");
+				MeshAtlas meshAtlas = UIToolkits.FindComponent<MeshAtlas>(headTrans, "CloudHead");
 				Renderer netImg = renderFile.GetComponent<Renderer>();
 				int mapIndex = this.CurrentMapIndex;
 				// A HeadUrl without "http" is treated as a local head sprite number; an empty one
@@ -1615,7 +1601,7 @@ public class MapController
 			}
 			else
 			{
-				transform2.gameObject.SetActive(false);
+				headTrans.gameObject.SetActive(false);
 			}
 		}
 	}
