@@ -25,28 +25,27 @@ public class UIDailyRewards : UIWindow
 
     public override void OnCreate()
     {
-        int k;
         base.OnCreate();
-        for (k = 0; k < 7; k++)
+        for (int k = 0; k < 7; k++)
         {
-            this.m_dailyRewardsTrans[k] = this.GetChildComponent<Transform>(string.Concat("Day", (k + 1).ToString(), "Board"));
+            this.m_dailyRewardsTrans[k] = this.GetChildComponent<Transform>("Day" + (k + 1) + "Board");
         }
         this.m_okBtnLabel = this.GetChildComponent<UILabel>("OKBtnTxt");
         this.m_okBtn = this.GetChildComponent<UIButton>("OKBtn");
         this.AddChildComponentMouseClick("OKBtn", () => {
-            int i = 0;
+            int day = 0;
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
-                bool flag = LocalUser.Current.CanGetDailyReward(out i);
-                // The sign-in count wraps into the 7-slot calendar, e.g. i = 9 gives slot 2 (day
-                // 3). A negative i would give a negative index.
-                int num1 = i % 7;
-                if (flag)
+                bool canGet = LocalUser.Current.CanGetDailyReward(out day);
+                // The sign-in count wraps into the 7-slot calendar, e.g. day = 9 gives slot 2 (day
+                // 3). A negative day would give a negative index.
+                int slot = day % 7;
+                if (canGet)
                 {
-                    Transform item = this.m_dailyRewardsTrans[num1];
+                    Transform item = this.m_dailyRewardsTrans[slot];
                     // Only the first reward of a day is granted and shown; extra entries in the
                     // config line are ignored. The day's entry must be loaded or this throws.
-                    GameRewards.RewardValue rewardValue = this.m_dailyRewards[num1].Rewards.Items[0];
+                    GameRewards.RewardValue rewardValue = this.m_dailyRewards[slot].Rewards.Items[0];
                     if (rewardValue.Type == GameRewardType.Item)
                     {
                         // Both buttons are disabled during the item fly so the reward cannot be
@@ -54,7 +53,7 @@ public class UIDailyRewards : UIWindow
                         this.m_okBtn.isEnabled = false;
                         this.GetChildComponent<UIButton>("CloseBtn").isEnabled = false;
                         GameUserItemManager.Instance.AddItem(rewardValue.ItemId, rewardValue.Value, rewardValue.TimeLimit);
-                        HudManager.Instance.PlayFlyItem(rewardValue.ItemId, item, rewardValue.Value, new System.Action(this.FlyItemEnd));
+                        HudManager.Instance.PlayFlyItem(rewardValue.ItemId, item, rewardValue.Value, this.FlyItemEnd);
                     }
                     else if (rewardValue.Type == GameRewardType.Gold)
                     {
@@ -70,11 +69,11 @@ public class UIDailyRewards : UIWindow
                             }
                             if (GameEnviroment.Instance.EnableTD)
                             {
-                                TDGAVirtualCurrency.OnReward((double)rewardValue.Value, "DailyRewards", null);
+                                TDGAVirtualCurrency.OnReward(rewardValue.Value, "DailyRewards", null);
                             }
                             if (GameEnviroment.Instance.EnableUMeng)
                             {
-                                Umeng.GA.Bonus((double)rewardValue.Value, Umeng.GA.BonusSource.签到奖励);
+                                Umeng.GA.Bonus(rewardValue.Value, Umeng.GA.BonusSource.签到奖励);
                             }
                         }, false);
                     }
@@ -85,7 +84,7 @@ public class UIDailyRewards : UIWindow
                     }
                     // Claimed state is written before Refresh so the calendar redraws as taken,
                     // and before the upload so the server copy matches.
-                    LocalUser.Current.DailyRewardedDay = i;
+                    LocalUser.Current.DailyRewardedDay = day;
                     // Date packed as YYMMDD from server time, e.g. 2024-03-05 gives 24*10000 +
                     // 3*100 + 5 = 240305.
                     LocalUser.Current.DailyGetRewardDay = GlobalVars.ServerTime.Year % 100 * 10000 + (GlobalVars.ServerTime.Month * 100) + GlobalVars.ServerTime.Day;
@@ -106,39 +105,39 @@ public class UIDailyRewards : UIWindow
             }
         });
         this.AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow(true, false));
-        string str = ResourceManager.Singleton.LoadTextFile("DailyRewards");
+        string content = ResourceManager.Singleton.LoadTextFile("DailyRewards");
         // Config format: one reward day per line, "day rewards" split on spaces or tabs; lines
         // starting with // and blank lines are skipped.
-        if (str != string.Empty)
+        if (content != string.Empty)
         {
-            StringReader stringReader = new StringReader(str);
-            string end = stringReader.ReadLine();
-            while (end != null)
+            StringReader stringReader = new StringReader(content);
+            string line = stringReader.ReadLine();
+            while (line != null)
             {
-                if (end.StartsWith("//"))
+                if (line.StartsWith("//"))
                 {
-                    end = stringReader.ReadLine();
+                    line = stringReader.ReadLine();
                 }
-                else if (string.IsNullOrEmpty(end))
+                else if (string.IsNullOrEmpty(line))
                 {
-                    end = stringReader.ReadLine();
+                    line = stringReader.ReadLine();
                 }
                 else
                 {
-                    string[] strArrays = end.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                    if ((int)strArrays.Length > 0)
+                    string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (fields.Length > 0)
                     {
-                        UIDailyRewards.RewardData rewardDatum = new UIDailyRewards.RewardData();
+                        UIDailyRewards.RewardData rewardData = new UIDailyRewards.RewardData();
                         // The day number is 1-based; a value outside 1..7 or a line with no second
                         // field throws here.
-                        k = Convert.ToInt32(strArrays[0]);
-                        rewardDatum.day = k;
-                        rewardDatum.Rewards = CapsConfig.TranslateStrToRewards(strArrays[1]);
+                        int day = Convert.ToInt32(fields[0]);
+                        rewardData.day = day;
+                        rewardData.Rewards = CapsConfig.TranslateStrToRewards(fields[1]);
                         // A day missing from the file leaves its slot null, and Refresh then fails
                         // on it.
-                        this.m_dailyRewards[k - 1] = rewardDatum;
+                        this.m_dailyRewards[day - 1] = rewardData;
                     }
-                    end = stringReader.ReadLine();
+                    line = stringReader.ReadLine();
                 }
             }
             stringReader.Close();
@@ -167,47 +166,47 @@ public class UIDailyRewards : UIWindow
     /// </summary>
     private void Refresh()
     {
-        int num;
-        bool flag = LocalUser.Current.CanGetDailyReward(out num);
-        num %= 7;
+        int today;
+        bool canGet = LocalUser.Current.CanGetDailyReward(out today);
+        today %= 7;
         for (int i = 0; i < 7; i++)
         {
             UIMission.RefreshReward(this.m_dailyRewardsTrans[i], this.m_dailyRewards[i].Rewards.Items[0]);
-            UILabel uILabel = UIToolkits.FindComponent<UILabel>(this.m_dailyRewardsTrans[i], "DayTxt");
+            UILabel dayLabel = UIToolkits.FindComponent<UILabel>(this.m_dailyRewardsTrans[i], "DayTxt");
             UILabel passedLabel = UIToolkits.FindComponent<UILabel>(this.m_dailyRewardsTrans[i], "DayTxtPassed");
-            uILabel.text = string.Format(Localization.Get("TextSignDay"), i + 1);
-            passedLabel.text = uILabel.text;
-            UISprite sprite = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Selected");
-            Transform transforms = UIToolkits.FindComponent<Transform>(this.m_dailyRewardsTrans[i], "RewardBoard");
-            UISprite uISprite = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "ItemFrame");
-            // Today's slot is only unchecked while the reward is still claimable (flag true).
-            if (i >= num)
+            dayLabel.text = string.Format(Localization.Get("TextSignDay"), i + 1);
+            passedLabel.text = dayLabel.text;
+            UISprite selected = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Selected");
+            Transform rewardBoard = UIToolkits.FindComponent<Transform>(this.m_dailyRewardsTrans[i], "RewardBoard");
+            UISprite itemFrame = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "ItemFrame");
+            // Today's slot is only unchecked while the reward is still claimable (canGet true).
+            if (i >= today)
             {
-                if (i != num)
+                if (i != today)
                 {
                     UISprite futureChecked = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Checked");
                     futureChecked.gameObject.SetActive(false);
-                    this.SetRewardsAlpha(transforms, 1f);
-                    sprite.gameObject.SetActive(false);
-                    uILabel.gameObject.SetActive(false);
+                    this.SetRewardsAlpha(rewardBoard, 1f);
+                    selected.gameObject.SetActive(false);
+                    dayLabel.gameObject.SetActive(false);
                     passedLabel.gameObject.SetActive(true);
                 }
-                else if (flag)
+                else if (canGet)
                 {
                     UISprite todayChecked = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Checked");
                     todayChecked.gameObject.SetActive(false);
-                    this.SetRewardsAlpha(transforms, 1f);
-                    sprite.gameObject.SetActive(false);
-                    uILabel.gameObject.SetActive(false);
+                    this.SetRewardsAlpha(rewardBoard, 1f);
+                    selected.gameObject.SetActive(false);
+                    dayLabel.gameObject.SetActive(false);
                     passedLabel.gameObject.SetActive(true);
                 }
                 else
                 {
                     UISprite takenChecked = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Checked");
                     takenChecked.gameObject.SetActive(true);
-                    this.SetRewardsAlpha(transforms, 0.5f);
-                    sprite.gameObject.SetActive(false);
-                    uILabel.gameObject.SetActive(false);
+                    this.SetRewardsAlpha(rewardBoard, 0.5f);
+                    selected.gameObject.SetActive(false);
+                    dayLabel.gameObject.SetActive(false);
                     passedLabel.gameObject.SetActive(true);
                 }
             }
@@ -215,15 +214,15 @@ public class UIDailyRewards : UIWindow
             {
                 UISprite pastChecked = UIToolkits.FindComponent<UISprite>(this.m_dailyRewardsTrans[i], "Checked");
                 pastChecked.gameObject.SetActive(true);
-                this.SetRewardsAlpha(transforms, 0.5f);
-                sprite.gameObject.SetActive(false);
-                uILabel.gameObject.SetActive(false);
+                this.SetRewardsAlpha(rewardBoard, 0.5f);
+                selected.gameObject.SetActive(false);
+                dayLabel.gameObject.SetActive(false);
                 passedLabel.gameObject.SetActive(true);
             }
-            uISprite.gameObject.SetActive(true);
+            itemFrame.gameObject.SetActive(true);
         }
         this.m_okBtnLabel.gameObject.SetActive(true);
-        if (!flag)
+        if (!canGet)
         {
             this.m_okBtn.normalSprite = "ButtonSmall";
             // Button text shown once today is already claimed; unlike the claim label it is a

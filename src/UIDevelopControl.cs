@@ -15,14 +15,14 @@ public class UIDevelopControl : UIWindow
     {
         base.OnCreate();
         this.AddChildComponentMouseClick("OKBtn4", () => {
-            UIInput component = this.GetChildComponent<UIInput>("StageTxt1");
-            if (!string.IsNullOrEmpty(component.value))
+            UIInput input = this.GetChildComponent<UIInput>("StageTxt1");
+            if (!string.IsNullOrEmpty(input.value))
             {
                 // The typed stage counts as the next one to play, so finished = input - 1, clamped
                 // to the total; e.g. input 10 marks stages 1..9 as done with 3 stars and 99999
                 // score.
-                int num = TypeExtend.ToInt(component.value) - 1;
-                LocalUser.Current.FinishedStageCount = Math.Min(CapsConfig.TotalStageCount, num);
+                int stage = TypeExtend.ToInt(input.value) - 1;
+                LocalUser.Current.FinishedStageCount = Math.Min(CapsConfig.TotalStageCount, stage);
                 // With every stage finished there is no next stage, so available stays equal to
                 // finished instead of going one past the end.
                 if (LocalUser.Current.FinishedStageCount != CapsConfig.TotalStageCount)
@@ -33,8 +33,8 @@ public class UIDevelopControl : UIWindow
                 {
                     LocalUser.Current.StageAvailableCount = LocalUser.Current.FinishedStageCount;
                 }
-                // num is reused to hold the stage the map moves to after the reset.
-                num = LocalUser.Current.StageAvailableCount;
+                // stage is reused to hold the stage the map moves to after the reset.
+                stage = LocalUser.Current.StageAvailableCount;
                 for (int i = 0; i < CapsConfig.TotalStageCount; i++)
                 {
                     if (i >= LocalUser.Current.FinishedStageCount)
@@ -61,19 +61,19 @@ public class UIDevelopControl : UIWindow
                 // gets stored.
                 CloudLoginManager.Instance.CurrentUser.ClearCustomerData(false);
                 CloudLoginManager.Instance.UploadUserData(null, null);
-                int mapAreaIndex = MapController.Instance.GetMapAreaIndex(num);
+                int mapAreaIndex = MapController.Instance.GetMapAreaIndex(stage);
                 ArchivementManager.Instance.RefreshArchivement();
                 MapController.Instance.ChangeMapArea(mapAreaIndex, true);
-                MapController.Instance.MoveToStage(num, null);
-                component.value = string.Empty;
+                MapController.Instance.MoveToStage(stage, null);
+                input.value = string.Empty;
                 LoginState.Instance.ClosePopUpWindow(true, false);
             }
         });
         this.AddChildComponentMouseClick("OKBtn1", () => {
-            UIInput component = this.GetChildComponent<UIInput>("StageTxt");
-            if (!string.IsNullOrEmpty(component.value))
+            UIInput input = this.GetChildComponent<UIInput>("StageTxt");
+            if (!string.IsNullOrEmpty(input.value))
             {
-                GlobalVars.JumpStageNum = TypeExtend.ToInt(component.value);
+                GlobalVars.JumpStageNum = TypeExtend.ToInt(input.value);
                 // Stage 0, or input TypeExtend.ToInt turns into 0, just closes the panel without
                 // loading anything.
                 if (GlobalVars.JumpStageNum == 0)
@@ -95,7 +95,7 @@ public class UIDevelopControl : UIWindow
                         GlobalVars.EnterGame();
                     }, 0f, null);
                     GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
-                    component.value = string.Empty;
+                    input.value = string.Empty;
                 }
             }
         });
@@ -117,19 +117,19 @@ public class UIDevelopControl : UIWindow
             GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
         });
         this.AddChildComponentMouseClick("OKBtn2", () => {
-            UIInput component = this.GetChildComponent<UIInput>("GoldTxt");
-            if (!string.IsNullOrEmpty(component.value))
+            UIInput input = this.GetChildComponent<UIInput>("GoldTxt");
+            if (!string.IsNullOrEmpty(input.value))
             {
-                PaymentManager.GetInstance().AddCoins(TypeExtend.ToInt(component.value), true);
-                component.value = string.Empty;
+                PaymentManager.GetInstance().AddCoins(TypeExtend.ToInt(input.value), true);
+                input.value = string.Empty;
             }
         });
         this.AddChildComponentMouseClick("OKBtn3", () => {
-            UIInput component = this.GetChildComponent<UIInput>("PetPointTxt");
-            if (!string.IsNullOrEmpty(component.value))
+            UIInput input = this.GetChildComponent<UIInput>("PetPointTxt");
+            if (!string.IsNullOrEmpty(input.value))
             {
-                PetManager.Singleton.AddPetPoint(TypeExtend.ToInt(component.value));
-                component.value = string.Empty;
+                PetManager.Singleton.AddPetPoint(TypeExtend.ToInt(input.value));
+                input.value = string.Empty;
             }
         });
         this.AddChildComponentMouseClick("FtueOpen", () => {

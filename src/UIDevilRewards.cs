@@ -19,7 +19,7 @@ public class UIDevilRewards : UIWindow
     /// </summary>
     private int m_goldWhenGetReward;
 
-    private int m_CPWhenGetReward;
+    private int m_petPointWhenGetReward;
 
     private HardStage m_hardStage;
 
@@ -38,7 +38,7 @@ public class UIDevilRewards : UIWindow
         this.m_rewardTrans = this.GetChildComponent<Transform>("Reward");
         for (int i = 0; i < 2; i++)
         {
-            this.m_rewards.Add(this.GetChildComponent<Transform>(string.Concat("Reward", i)));
+            this.m_rewards.Add(this.GetChildComponent<Transform>("Reward" + i));
         }
         this.AddChildComponentMouseClick("NextLevelBtn", () => {
             // The button is disabled right away so a second tap cannot grant the rewards again;
@@ -55,7 +55,7 @@ public class UIDevilRewards : UIWindow
                 }
                 else if (this.m_hardStage.Rewards.Items[i].Type == GameRewardType.PetPoint)
                 {
-                    HudManager.Instance.PlayFlyEffect(HudFlyEffect.PetPoint, this.m_rewards[i], this.m_CPWhenGetReward, null);
+                    HudManager.Instance.PlayFlyEffect(HudFlyEffect.PetPoint, this.m_rewards[i], this.m_petPointWhenGetReward, null);
                 }
                 else if (this.m_hardStage.Rewards.Items[i].Type == GameRewardType.Gold)
                 {
@@ -70,49 +70,45 @@ public class UIDevilRewards : UIWindow
 
     private void GetRewards(GameRewards reward)
     {
-        using (List<GameRewards.RewardValue>.Enumerator enumerator = reward.Items.GetEnumerator())
+        foreach (GameRewards.RewardValue rewardValue in reward.Items)
         {
-            while (enumerator.MoveNext())
+            if (rewardValue.Type != GameRewardType.Gold)
             {
-                GameRewards.RewardValue rewardValue = enumerator.Current;
-                if (rewardValue.Type != GameRewardType.Gold)
+                if (rewardValue.Type != GameRewardType.PetPoint)
                 {
-                    if (rewardValue.Type != GameRewardType.PetPoint)
+                    if (rewardValue.Type == GameRewardType.Item)
                     {
-                        if (rewardValue.Type == GameRewardType.Item)
-                        {
-                            GameUserItemManager.Instance.AddItem(rewardValue.ItemId, rewardValue.Value, rewardValue.TimeLimit);
-                        }
-                    }
-                    else
-                    {
-                        // Pet points and gold are credited after 1 s, roughly when their fly
-                        // effect lands; items are added at once.
-                        this.m_CPWhenGetReward += rewardValue.Value;
-                        Timer.AddDelayFunc(1f, () => PetManager.Singleton.AddPetPoint(rewardValue.Value), false);
+                        GameUserItemManager.Instance.AddItem(rewardValue.ItemId, rewardValue.Value, rewardValue.TimeLimit);
                     }
                 }
                 else
                 {
-                    this.m_goldWhenGetReward += rewardValue.Value;
-                    Timer.AddDelayFunc(1f, () => {
-                        PaymentManager.GetInstance().AddCoins(rewardValue.Value, true);
-                        if (GameEnviroment.Instance.EnableGA)
-                        {
-                            // Coin analytics is logged inside the delayed callback so it fires
-                            // only when the coins are actually added.
-                            GA_Wrapper.AddResourceEvent(GAResourceFlowType.Source, "Coins", rewardValue.Value, "DevilStage", MissionManager.Instance.GetCurMissionID().ToString());
-                        }
-                        if (GameEnviroment.Instance.EnableTD)
-                        {
-                            TDGAVirtualCurrency.OnReward((double)rewardValue.Value, "DevilStage", null);
-                        }
-                        if (GameEnviroment.Instance.EnableUMeng)
-                        {
-                            Umeng.GA.Bonus((double)rewardValue.Value, Umeng.GA.BonusSource.困难关奖励);
-                        }
-                    }, false);
+                    // Pet points and gold are credited after 1 s, roughly when their fly
+                    // effect lands; items are added at once.
+                    this.m_petPointWhenGetReward += rewardValue.Value;
+                    Timer.AddDelayFunc(1f, () => PetManager.Singleton.AddPetPoint(rewardValue.Value), false);
                 }
+            }
+            else
+            {
+                this.m_goldWhenGetReward += rewardValue.Value;
+                Timer.AddDelayFunc(1f, () => {
+                    PaymentManager.GetInstance().AddCoins(rewardValue.Value, true);
+                    if (GameEnviroment.Instance.EnableGA)
+                    {
+                        // Coin analytics is logged inside the delayed callback so it fires
+                        // only when the coins are actually added.
+                        GA_Wrapper.AddResourceEvent(GAResourceFlowType.Source, "Coins", rewardValue.Value, "DevilStage", MissionManager.Instance.GetCurMissionID().ToString());
+                    }
+                    if (GameEnviroment.Instance.EnableTD)
+                    {
+                        TDGAVirtualCurrency.OnReward(rewardValue.Value, "DevilStage", null);
+                    }
+                    if (GameEnviroment.Instance.EnableUMeng)
+                    {
+                        Umeng.GA.Bonus(rewardValue.Value, Umeng.GA.BonusSource.困难关奖励);
+                    }
+                }, false);
             }
         }
     }
@@ -122,11 +118,11 @@ public class UIDevilRewards : UIWindow
         base.OnShow();
         this.GetChildComponent<UIButton>("NextLevelBtn").enabled = true;
         this.m_goldWhenGetReward = 0;
-        this.m_CPWhenGetReward = 0;
+        this.m_petPointWhenGetReward = 0;
         this.m_hardStage = CapsConfig.GetHardStage(GlobalVars.CurStageNum);
         // Loops over the larger of slot count and item count, showing filled slots and hiding
         // unused ones; items beyond the slots are not shown.
-        int count = Math.Max((int)this.m_hardStage.Rewards.Items.Count, (int)this.m_rewards.Count);
+        int count = Math.Max(this.m_hardStage.Rewards.Items.Count, this.m_rewards.Count);
         for (int i = 0; i < count; i++)
         {
             if (i < this.m_rewards.Count && i < this.m_hardStage.Rewards.Items.Count)
@@ -143,12 +139,11 @@ public class UIDevilRewards : UIWindow
         // the position as it was.
         if (this.m_hardStage.Rewards.Items.Count == 1)
         {
-            Transform transforms = this.GetChildComponent<Transform>("RewardTrans");
-            UI_Extensions.LocalPositionX(transforms, 123f);
+            this.GetChildComponent<Transform>("RewardTrans").LocalPositionX(123f);
         }
         else if (this.m_hardStage.Rewards.Items.Count == 2)
         {
-            UI_Extensions.LocalPositionX(this.GetChildComponent<Transform>("RewardTrans"), 0f);
+            this.GetChildComponent<Transform>("RewardTrans").LocalPositionX(0f);
         }
     }
 }
