@@ -339,7 +339,6 @@ public class DB
 
     public static float GetFloat(string key, float defaultValue)
     {
-		float temp = defaultValue;
 		// HasKey checks ObscuredPrefs for protected keys, so a value that only exists in plain
 		// PlayerPrefs is checked too and migrated by the step inside.
 		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
@@ -353,12 +352,11 @@ public class DB
 				return PlayerPrefs.GetFloat(key, defaultValue);
 			}
 		}
-		return temp;
+		return defaultValue;
     }
 
     public static int GetInt(string key, int defaultValue)
     {
-		int temp = defaultValue;
 		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
@@ -370,12 +368,11 @@ public class DB
 				return PlayerPrefs.GetInt(key, defaultValue);
 			}
 		}
-		return temp;
+		return defaultValue;
     }
 
 	public static long GetLong(string key, long defaultValue)
 	{
-		long temp = defaultValue;
 		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
@@ -387,7 +384,7 @@ public class DB
             return Convert.ToInt64(PlayerPrefs.GetString(key, defaultValue.ToString()));
 			}
 		}
-		return temp;
+		return defaultValue;
 	}
 
     public static string GetString(string key)
@@ -403,7 +400,6 @@ public class DB
 
     public static string GetString(string key, string defaultValue)
     {
-		string temp = defaultValue;
 		if(HasKey(key) || PlayerPrefs.HasKey(key)) {
 			if(m_encryptionField.Contains(key)) {
 				if(!ObscuredPrefs.HasKey(key) && PlayerPrefs.HasKey(key)) {
@@ -416,7 +412,7 @@ public class DB
 				return PlayerPrefs.GetString(key, defaultValue);
 			}
 		}
-		return temp;
+		return defaultValue;
     }
 
 	public static bool HasKey(string key)

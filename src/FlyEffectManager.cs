@@ -123,11 +123,11 @@ public class FlyEffectManager
 				m_partilceSamples.Add(name,particleObj);
 			}
 			ParticleSystem[] allPars = particleObj.GetComponentsInChildren<ParticleSystem>();
-			foreach (ParticleSystem var in allPars) {
+			foreach (ParticleSystem ps in allPars) {
 				// Size and speed are scaled by Factor3D once, when created; pooled particles are
 				// not scaled again.
-				var.startSize = var.startSize*BaseApplication.BaseSingleton.Factor3D ;
-				var.startSpeed = var.startSpeed*BaseApplication.BaseSingleton.Factor3D ;
+				ps.startSize = ps.startSize*BaseApplication.BaseSingleton.Factor3D ;
+				ps.startSpeed = ps.startSpeed*BaseApplication.BaseSingleton.Factor3D ;
 			}
 			particle = particleObj.GetComponent<ParticleSystem>();
 			particle.Stop(true) ;
@@ -182,13 +182,13 @@ public class FlyEffectManager
 			}
 			firstSys = firstPar.GetComponent<ParticleSystem>();
 			ParticleSystem[] allPars = firstPar.GetComponentsInChildren<ParticleSystem>();
-			foreach (ParticleSystem var in allPars) {
-				var.Stop() ;
+			foreach (ParticleSystem ps in allPars) {
+				ps.Stop() ;
 				// A clone of the sample keeps the sample's already scaled size and speed.
 				if( effectSample != null )
 					continue ;
-				var.startSize = var.startSize*BaseApplication.BaseSingleton.Factor3D ;
-				var.startSpeed = var.startSpeed*BaseApplication.BaseSingleton.Factor3D ;
+				ps.startSize = ps.startSize*BaseApplication.BaseSingleton.Factor3D ;
+				ps.startSpeed = ps.startSpeed*BaseApplication.BaseSingleton.Factor3D ;
 			}
 			firstPar.SetActive(false);
 		}
@@ -542,7 +542,7 @@ public class FlyEffectManager
 			m_freePartileEffectList.Add(data) ;
 			data.particle.Stop() ;
 			data.particle.gameObject.SetActive(false);
-			m_freeParticleMap[data.partileName].Add((data.particle));
+			m_freeParticleMap[data.partileName].Add(data.particle);
 			// The particle goes back to its own free list by name, and the data shell goes to the
 			// particle data pool; clearing the reference keeps the two pools apart.
 			data.particle = null;
@@ -624,7 +624,7 @@ public class FlyEffectManager
 		for( int i = 0 ; i < num ; i++ )
 		{
 			FlyEffectData data = new FlyEffectData() ;
-			GameObject go = GameObject.Instantiate(m_gameElemOnGameCamera) as GameObject ;
+			GameObject go = GameObject.Instantiate(m_gameElemOnGameCamera) ;
 			go.transform.parent = m_gameElemOnGameCamera.transform.parent ;
 			go.transform.localScale = Vector3.one ;
 			data.sprite = go.GetComponent<UISprite>() ;
@@ -662,7 +662,7 @@ public class FlyEffectManager
 				// A reused particle shell always gets a fresh particle, because RemoveData cleared
 				// the old one.
 				firstData.particle = GetAPartile(name,parent);
-				firstData.trans = (firstData.particle.transform) ;
+				firstData.trans = firstData.particle.transform ;
 				firstData.partileName = name ;
 				
 				return firstData ;
@@ -675,24 +675,24 @@ public class FlyEffectManager
 			GameObject go = null ;
 			if( flyCase == FlyEffectCase.GameElemSprite)
 			{
-				go = GameObject.Instantiate(m_gameElemOnGameCamera) as GameObject;
+				go = GameObject.Instantiate(m_gameElemOnGameCamera);
 				go.transform.parent = m_gameElemOnGameCamera.transform.parent ;
 			}
 			else if( flyCase == FlyEffectCase.UISIngleSprite)
 			{
-				go = GameObject.Instantiate(m_singleOnGameCamera) as GameObject;
+				go = GameObject.Instantiate(m_singleOnGameCamera);
 				go.transform.parent = m_singleOnGameCamera.transform.parent;
 			}
 			else if(flyCase == FlyEffectCase.UISingleSpriteOnUI)
 			{
-				go = GameObject.Instantiate(m_singleOnGameCamera) as GameObject;
+				go = GameObject.Instantiate(m_singleOnGameCamera);
 				go.transform.parent = m_effectSampleOnUICamera.transform.parent;
 			}
 			else
 			{
 				// Any sprite kind not matched above, including UIBoardSpriteOnUI, is cloned from
 				// the UI board sample, which OnCreate sets only when the overlay window holds it.
-				go = GameObject.Instantiate(m_effectSampleOnUICameraUIBoard) as GameObject;
+				go = GameObject.Instantiate(m_effectSampleOnUICameraUIBoard);
 				go.transform.parent = m_effectSampleOnUICamera.transform.parent ;
 
 			}
@@ -708,7 +708,7 @@ public class FlyEffectManager
 		{
 			
 			newData.particle = GetAPartile(name,parent);
-			newData.trans = (newData.particle.transform) ;
+			newData.trans = newData.particle.transform ;
 			newData.partileName = name ;
 			newData.trans.parent = m_effectSampleOnUICamera.transform.parent ;
 			newData.trans.localScale = Vector3.one ;
@@ -931,7 +931,7 @@ public class FlyEffectManager
 	{
 		FlyEffectData data = new FlyEffectData() ;
 		data.particle = GetAPartile(name,parent)  ;
-		data.trans = (data.particle.transform) ;
+		data.trans = data.particle.transform ;
 		data.partileName = name ;
 		data.trans.parent = m_effectSampleOnUICamera.transform.parent ;
 		data.trans.localScale = Vector3.one ;
@@ -1005,11 +1005,9 @@ public class FlyEffectManager
 	{
 		Vector2 bombPos = UIToolkits.GetUIObjectScreenPos(from,camera);
 		int flyCount = 0 ;
-		UISprite effectTarget = null ;
-		Vector2 posTarget = Vector2.zero ;
 		
-		posTarget = UIToolkits.GetUIObjectScreenPos(to,camera);
-		effectTarget = to.GetComponent<UISprite>();
+		Vector2 posTarget = UIToolkits.GetUIObjectScreenPos(to,camera);
+		UISprite effectTarget = to.GetComponent<UISprite>();
 		
 		// More than 100 units fly as addnum/10 effects up to 20, so 150 gives 15; otherwise half,
 		// at least 1, so 7 gives 3 and 0 or 1 gives 1.

@@ -113,8 +113,8 @@ public class FruitHudManager : HudManager
             m_maxHeart.gameObject.SetActive(false);
             // Time left is interval minus time since the last heart time; e.g. 1620 - 500 = 1120
             // seconds shows "18:40".
-            var tim = GlobalVars.TimeUtcNow - HeartManager.GetHeartTime;
-            var seconds = interval - (int)tim.TotalSeconds;
+            var elapsed = GlobalVars.TimeUtcNow - HeartManager.GetHeartTime;
+            var seconds = interval - (int)elapsed.TotalSeconds;
             var minutes = seconds / 60;
             var second = seconds % 60;
             m_heartTime.text = string.Format("{0:D2}", minutes) + ":" + string.Format("{0:D2}", second);
@@ -252,8 +252,6 @@ public class FruitHudManager : HudManager
     /// </summary>
     public void RefreshMenuBtn()
     {
-        // Server date as yymmdd, e.g. 2024-03-05 gives 240305.
-        int date = GlobalVars.ServerTime.Year % 100 * 10000 + GlobalVars.ServerTime.Month * 100 + GlobalVars.ServerTime.Day;
         string sdk = GameEnviroment.Instance.GetSDKName();
         
         string openWebStr = "OpenWeb" + sdk;
@@ -378,7 +376,6 @@ public class FruitHudManager : HudManager
         base.FlyItem(item, from, num, endCb);
         var cam = UIWindowManager.Singleton.GetUIWindow<UIArchivement>().CurCamera;
         var fromScreenPos = UIToolkits.GetUIObjectScreenPos(from, cam);
-        var attractorScreenPos = Vector2.zero;
         int halfWidth = BaseApplication.BaseSingleton.Width / 2;
         float facter = 1;
         float speedY = 200;
@@ -388,7 +385,7 @@ public class FruitHudManager : HudManager
             facter = -1;
         }
         var effectTarget = m_flyBag.GetComponent<UISprite>();
-        attractorScreenPos = UIToolkits.GetUIObjectScreenPos(m_flyBag.transform, cam);
+        var attractorScreenPos = UIToolkits.GetUIObjectScreenPos(m_flyBag.transform, cam);
         for (int i = 0; i < num; i++)
         {
             var attr = new FlyAttractor();

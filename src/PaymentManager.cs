@@ -1,5 +1,3 @@
-using GameAnalyticsSDK;
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -283,7 +281,7 @@ public class PaymentManager
             }
         }
 
-        PaymentSubItem subItem = null; ;
+        PaymentSubItem subItem = null;
 
         if (item == null)
         {

@@ -8,7 +8,7 @@ public class UIUnlockPet : UIWindow
     private UILabel m_msgLabel;
     private UILabel m_petType;
 
-	UILabel m_petType1;
+	UILabel m_lockName;
 	UILabel m_petTypeDesc;
 
     private UISprite m_unlockItemImg;
@@ -16,8 +16,6 @@ public class UIUnlockPet : UIWindow
     private PetObj m_pet;
 
     private TweenScale m_lockScale;
-
-    private static EventDelegate.Callback bdb, bdc;
 
 	// override  OnCreate
 	public override void OnCreate()
@@ -28,7 +26,7 @@ public class UIUnlockPet : UIWindow
         m_unlockItemImg = GetChildComponent<UISprite>("UnlockitemImg");
         m_petType = GetChildComponent<UILabel>("PetType");
         m_lockScale = GetChildComponent<TweenScale>("LockedTip");
-		m_petType1 = GetChildComponent<UILabel>("LockName");
+		m_lockName = GetChildComponent<UILabel>("LockName");
 		m_petTypeDesc = GetChildComponent<UILabel>("LockDes");
 
         AddChildComponentMouseClick("OKBtn", () => { BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow(); });
@@ -69,10 +67,10 @@ public class UIUnlockPet : UIWindow
             ChallengeManager.RefreshChallengeChance();
         }
 
-        string str0,str1;
-        PetManager.Singleton.GetPetSkillDescription(m_pet.petData.id,out str0,out str1);
+        string unlockString,specialString;
+        PetManager.Singleton.GetPetSkillDescription(m_pet.petData.id,out unlockString,out specialString);
 
-        m_msgLabel.text = str0;
+        m_msgLabel.text = unlockString;
         GetChildComponent<UILabel>("FontTxt").text = Localization.Get("Confirm");
         // Sprite and text keys are built from enum numbers. For example, pet id 3 gives sprite
         // "User3", and type 2 gives keys "PetType2" and "PetTypeDes2".
@@ -81,7 +79,7 @@ public class UIUnlockPet : UIWindow
 
         m_petType.text = Localization.Get("PetType" + m_pet.petData.type.ToInt());
 
-		m_petType1.text = m_petType.text;
+		m_lockName.text = m_petType.text;
 		m_petTypeDesc.text = Localization.Get("PetTypeDes" + m_pet.petData.type.ToInt());
         GetChildComponent<UILabel>("PetName").text = m_pet.petData.name;
 

@@ -85,9 +85,9 @@ public class UIUserInfo : UIWindow
         // Chat opens a KTPlay deep link only when the SDK is not wechat and the server flag
         // "OpenWeb"+sdkName is 1; otherwise the button is hidden for the life of the window.
         var sdkName = GameEnviroment.Instance.GetSDKName();
-        var osw = "OpenWeb" + sdkName;
+        var openWebFlag = "OpenWeb" + sdkName;
         if (!GameEnviroment.Instance.CheckIsSDK("wechat")
-            && ServerFlag.Instance.GetIntFlag(osw) == 1)
+            && ServerFlag.Instance.GetIntFlag(openWebFlag) == 1)
         {
             this.AddChildComponentMouseClick("ChatBtn", delegate() {
                 KTPlay.OpenDeepLink("ktplay://chat/message?game_user_id=" + m_otherUerId);
@@ -264,7 +264,7 @@ public class UIUserInfo : UIWindow
             var petid = petIds[i];
             if (i >= m_petTranList.Count)
             {
-                btn = (UIToolkits.Instantiate(m_pet.gameObject)).GetComponent<UIButton>();
+                btn = UIToolkits.Instantiate(m_pet.gameObject).GetComponent<UIButton>();
                 m_petTranList.Add(btn);
                 // Copies the loop index so each button's closure keeps its own slot instead of the
                 // final loop value.
@@ -335,7 +335,7 @@ public class UIUserInfo : UIWindow
             lv.gameObject.SetActive(false);
             lvstr.gameObject.SetActive(false);
             btn.normalSprite = "SelectUser3";
-            icon.spriteName = "User" + ((int)petIds[i]).ToInt();
+            icon.spriteName = "User" + petIds[i].ToInt();
             icon.gameObject.SetActive(true);
 
             // Level 0 means not owned. For another user, an owned pet that is in a challenge gets

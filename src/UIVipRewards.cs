@@ -80,9 +80,9 @@ public class UIVipRewards : UIWindow
                 m_closeBtn.isEnabled = false;
 
                 // Reads the entry for the current count before the increment below.
-                var gmr = CapsConfig.Instance.VipRewardsMap[LocalUser.Current.VipRewardedDay % 30];
-                var rewardValue = gmr.Items [0];
-                HudManager.Instance.PlayFlyRewards(gmr, this.m_itemIcon.transform, () =>
+                var gameRewards = CapsConfig.Instance.VipRewardsMap[LocalUser.Current.VipRewardedDay % 30];
+                var rewardValue = gameRewards.Items [0];
+                HudManager.Instance.PlayFlyRewards(gameRewards, this.m_itemIcon.transform, () =>
                 {
                     BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow(true);
                 }, 0.6f);
