@@ -69,22 +69,22 @@ static class Program
 			if (!obj.activeInHierarchy)
 				continue;
 			Transform parent = obj.transform.parent;
-			string name = (parent != null ? parent.name + "/" : "") + obj.name + ": ";
+			string prefix = (parent != null ? parent.name + "/" : "") + obj.name + ": ";
 			UILabel label = obj.GetComponent<UILabel>();
 			UISprite sprite = obj.GetComponent<UISprite>();
 			MeshAtlas mesh = obj.GetComponent<MeshAtlas>();
 			StageNumber3D number = obj.GetComponent<StageNumber3D>();
 			UITexture texture = obj.GetComponent<UITexture>();
 			if (label != null && !string.IsNullOrEmpty(label.text))
-				Console.WriteLine(name + label.text);
+				Console.WriteLine(prefix + label.text);
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
-				Console.WriteLine(name + sprite.spriteName);
+				Console.WriteLine(prefix + sprite.spriteName);
 			if (mesh != null && !string.IsNullOrEmpty(mesh.spriteName))
-				Console.WriteLine(name + mesh.spriteName);
+				Console.WriteLine(prefix + mesh.spriteName);
 			if (number != null)
-				Console.WriteLine(name + number.StageNum);
+				Console.WriteLine(prefix + number.StageNum);
 			if (texture != null && texture.mainTexture != null)
-				Console.WriteLine(name + "(picture)");
+				Console.WriteLine(prefix + "(picture)");
 		}
 	}
 }

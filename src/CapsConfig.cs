@@ -99,17 +99,17 @@ public class CapsConfig
         GameRewards rewards = new GameRewards();
         foreach (string entry in str.Split(','))
         {
-            string[] f = entry.Split(':');
+            string[] fields = entry.Split(':');
             GameRewards.RewardValue reward = new GameRewards.RewardValue();
-            reward.Type = (GameRewardType)Enum.Parse(typeof(GameRewardType), f[0]);
-            reward.Value = int.Parse(f[1]);
-            if (f.Length > 2)
+            reward.Type = (GameRewardType)Enum.Parse(typeof(GameRewardType), fields[0]);
+            reward.Value = int.Parse(fields[1]);
+            if (fields.Length > 2)
             {
-                reward.ItemId = (PurchasedItem)Enum.Parse(typeof(PurchasedItem), f[2]);
+                reward.ItemId = (PurchasedItem)Enum.Parse(typeof(PurchasedItem), fields[2]);
             }
-            if (f.Length > 3)
+            if (fields.Length > 3)
             {
-                reward.TimeLimit = int.Parse(f[3]);
+                reward.TimeLimit = int.Parse(fields[3]);
             }
             rewards.Items.Add(reward);
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// What a reward code redeemed on the cloud gives (no code path redeems one yet).
+/// What a reward code redeemed on the cloud gives.
 /// </summary>
 public class CloudReward
 {

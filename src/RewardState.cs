@@ -1,5 +1,5 @@
 /// <summary>
-/// Outcome of redeeming a reward code on the cloud (no code path redeems one yet).
+/// Outcome of redeeming a reward code on the cloud.
 /// </summary>
 public enum RewardState
 {

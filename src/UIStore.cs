@@ -40,10 +40,10 @@ public class UIStore : UIWindow
 
     Transform AddRow(string template, int index, string price)
     {
-        var item = GetChildComponent<Transform>(template);
-        var row = UIToolkits.Instantiate(item.gameObject).transform;
+        var templateRow = GetChildComponent<Transform>(template);
+        var row = UIToolkits.Instantiate(templateRow.gameObject).transform;
         row.name = template + (index + 1);
-        row.localPosition = item.localPosition - new Vector3(0, 120 * index, 0);
+        row.localPosition = templateRow.localPosition - new Vector3(0, 120 * index, 0);
         row.gameObject.SetActive(true);
         UIToolkits.FindComponent<UILabel>(row, "Price").text = price;
         return row;

@@ -42,7 +42,7 @@ public static class UIToolkits
 	/// </summary>
 	public static GameObject Instantiate(GameObject original)
 	{
-		GameObject copy = UnityEngine.Object.Instantiate(original) as GameObject;
+		GameObject copy = UnityEngine.Object.Instantiate(original);
 		copy.name = original.name;
 		copy.transform.parent = original.transform.parent;
 		copy.transform.localPosition = original.transform.localPosition;

@@ -63,13 +63,13 @@ public class UIWindowManager
 			return (T)window;
 		T newWindow = new T();
 		newWindow.prefabName = prefabName;
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/" + prefabName)) as GameObject;
-		obj.name = prefabName;
-		obj.SetActive(false);
-		obj.transform.parent = UIAnchorObject[(int)anchor].transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		newWindow.mUIObject = obj;
+		GameObject view = UnityEngine.Object.Instantiate(Resources.Load("UI/" + prefabName)) as GameObject;
+		view.name = prefabName;
+		view.SetActive(false);
+		view.transform.parent = UIAnchorObject[(int)anchor].transform;
+		view.transform.localPosition = Vector3.zero;
+		view.transform.localScale = Vector3.one;
+		newWindow.mUIObject = view;
 		if (bCache)
 			m_windows[prefabName] = newWindow;
 		newWindow.OnCreate();

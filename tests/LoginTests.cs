@@ -243,8 +243,8 @@ public class LoginTests
 	{
 		Boot("ysdk");
 		int first = 0, second = 0;
-		SocialLoginManager.Instance.Login(() => first++, null, 1);
-		SocialLoginManager.Instance.Login(() => second++, null, 2);
+		SocialLoginManager.Instance.Login(() => first++, null, (int)SocialOperator.QQ);
+		SocialLoginManager.Instance.Login(() => second++, null, (int)SocialOperator.WeChat);
 		EngineHost.Run(2);
 		Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);
 		Assert.Equal(1, first);

@@ -15,10 +15,10 @@ public class MapTests
 	/// </summary>
 	internal static MapController SignIn(int available, int finished, int stars, string users = "", string flags = null, int needMove = 0)
 	{
-		string s = string.Join(",", Enumerable.Range(1, 20).Select(i => i <= finished ? stars : 0));
+		string perStage = string.Join(",", Enumerable.Range(1, 20).Select(i => i <= finished ? stars : 0));
 		Directory.CreateDirectory(EngineHost.DataPath);
 		File.WriteAllText(CloudServer.FilePath, "{" + (flags == null ? "" : "\"Flags\":" + flags + ",") + "\"Users\":[{\"UserId\":\"u1\",\"Account\":\"qq_player\",\"AvailabeStage\":"
-			+ available + ",\"FinishedStageCount\":" + finished + ",\"Stars\":[" + s + "],\"Scores\":[" + s + "],\"FriendIds\":[\"u2\",\"u3\"]}" + users + "]}");
+			+ available + ",\"FinishedStageCount\":" + finished + ",\"Stars\":[" + perStage + "],\"Scores\":[" + perStage + "],\"FriendIds\":[\"u2\",\"u3\"]}" + users + "]}");
 		DB.SetString("MyPets", "1,1,2,1");
 		DB.SetInt("NeedMoveHeadToNextStage", needMove);
 		Application.platform = RuntimePlatform.Android;

@@ -15,7 +15,7 @@ public class ProfileTests
 
 	static UIUserInfo Info => UIWindowManager.Singleton.GetUIWindow<UIUserInfo>();
 
-	static string Shown(string name) => EngineHost.AllObjects.Last(o => o.name == name && o.activeInHierarchy).GetComponent<UILabel>().text;
+	static string ShownText(string name) => EngineHost.AllObjects.Last(o => o.name == name && o.activeInHierarchy).GetComponent<UILabel>().text;
 
 	static UISprite[] Tiles() => EngineHost.AllObjects.Where(o => o.name == "Pet1Btn" && o.activeInHierarchy).Select(o => o.GetComponent<UISprite>()).ToArray();
 
@@ -36,10 +36,10 @@ public class ProfileTests
 		ToMap();
 		Tap("SocialBtn");
 		Assert.True(Info.Visible);
-		Assert.Equal("ID:100001", Shown("UserID"));
-		Assert.Equal("1", Shown("StageNum"));
-		Assert.Equal("获得赞:0", Shown("UserPraise"));
-		Assert.Equal("我的店员", Shown("UserTitle"));
+		Assert.Equal("ID:100001", ShownText("UserID"));
+		Assert.Equal("1", ShownText("StageNum"));
+		Assert.Equal("获得赞:0", ShownText("UserPraise"));
+		Assert.Equal("我的店员", ShownText("UserTitle"));
 		Assert.Equal("Head1", Head().spriteName);
 		Assert.Equal(new[] { "UserUnLock", "UserUnLock" }, Tiles().Select(t => t.spriteName));
 		Assert.False(Info.GetChildComponent<Transform>("GoodJobBtn").gameObject.activeSelf);
@@ -48,7 +48,7 @@ public class ProfileTests
 		Tap("OKBtn");
 		Assert.Equal("Neo", Cloud("u100001").DisplayName);
 		Assert.True(Info.Visible);
-		Assert.Equal("Neo", Shown("UserName"));
+		Assert.Equal("Neo", ShownText("UserName"));
 	}
 
 	[Fact] public void OtherProfilePraise() => Sandbox.Run(nameof(OtherProfilePraise_Body));
@@ -56,7 +56,7 @@ public class ProfileTests
 	{
 		ToMap("[" + Alice + "]");
 		ShowUser("u200001");
-		Assert.Equal("Alice ID:200001 8 7 50 7 获得赞:5 他的店员", string.Join(" ", new[] { "UserName", "UserID", "StartNum", "StageNum", "ReputationNum", "PetPointNum", "UserPraise", "UserTitle" }.Select(Shown)));
+		Assert.Equal("Alice ID:200001 8 7 50 7 获得赞:5 他的店员", string.Join(" ", new[] { "UserName", "UserID", "StartNum", "StageNum", "ReputationNum", "PetPointNum", "UserPraise", "UserTitle" }.Select(ShownText)));
 		Assert.Equal("Head3", Head().spriteName);
 		Assert.Equal(new[] { "SelectUser3", "SelectUser2" }, Tiles().Select(t => t.spriteName));
 		Assert.Equal("3", UIToolkits.FindComponent<UILabel>(Tiles()[0].transform, "PetLevel").text);
@@ -79,10 +79,10 @@ public class ProfileTests
 		ToMap("[" + Alice + "]");
 		ShowUser(userId);
 		Tap("Pet1Btn");
-		Assert.Equal(text, Shown(label));
+		Assert.Equal(text, ShownText(label));
 		Assert.Equal(myPets != "", UIWindowManager.Singleton.IsVisible<UIPetList>());
 		if (userId != "")
-			Assert.Equal("开启挑战模式，每天挑战2次", Shown("UnLockInfo"));
+			Assert.Equal("开启挑战模式，每天挑战2次", ShownText("UnLockInfo"));
 	}
 
 	[Fact] public void CloudDownRetriesLogin() => Sandbox.Run(nameof(CloudDownRetriesLogin_Body));
@@ -101,7 +101,7 @@ public class ProfileTests
 		Tap("CancelBtn");
 		Tap("SocialBtn");
 		Assert.False(Info.GetChildComponent<Transform>("Loading").gameObject.activeSelf);
-		Assert.Equal("ID:100001", Shown("UserID"));
+		Assert.Equal("ID:100001", ShownText("UserID"));
 	}
 
 	[Fact] public void HeadPictureLoads() => Sandbox.Run(nameof(HeadPictureLoads_Body));

@@ -11,18 +11,14 @@ namespace UnityEngine
         internal bool? viewActive;
         internal long stamp;
 
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             transform.m_gameObject = this;
-            this.components.Add(transform);
+            components.Add(transform);
             stamp = EngineHost.NextStamp();
             EngineHost.objects.Add(this);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public Transform transform { get; }

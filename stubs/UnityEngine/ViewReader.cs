@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's prefab loading: reads a plain-text view (DESIGN.md section 3) into a GameObject tree.
+// Stand-in for the Unity engine's prefab loading: reads a plain-text view (format below) into a GameObject tree.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
