@@ -206,9 +206,7 @@ public class StringHelper
     {
         leftSecond = 0;
         secondChange = false;
-        DateTime time = end;
-        var begin = start;
-        leftSecond = (long)(time - begin).TotalSeconds;
+        leftSecond = (long)(end - start).TotalSeconds;
         if (m_lastRangeSecond == 0 || leftSecond > m_lastRangeSecond)
         {
             m_lastRangeSecond = leftSecond;
